@@ -1,0 +1,100 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public class AnimalBalloonExplosion : MonoBehaviour, IPointerEnterHandler, IEventSystemHandler
+{
+	[HideInInspector]
+	public string particleNumber;
+
+	private bool _isDrag = true;
+
+	private Vector2 _defaultVectorPostion = new Vector2(0f, 35f);
+
+	private void Start()
+	{
+		StartCoroutine("Destroyobject", 15f);
+	}
+
+	public void onballoonClick()
+	{
+	}
+
+	public void OnPointerEnter(PointerEventData eventData)
+	{
+		if (_isDrag)
+		{
+			_isDrag = false;
+			base.transform.DOKill();
+			base.transform.Find("Image").DOPunchScale(new Vector3(-0.2f, -0.2f, 0.2f), 0.1f).OnComplete(delegate
+			{
+				SpawnedParticle(particleNumber);
+				base.transform.GetComponent<Button>().interactable = false;
+				base.transform.Find("Image").DOPunchScale(new Vector3(0.2f, 0.2f, 0.2f), 0.2f).OnComplete(delegate
+				{
+					StopCoroutine("Destroyobject");
+					StartCoroutine("Destroyobject", 2f);
+				});
+			});
+			AnimalballoonSpawner.Instance.PlayClip();
+		}
+	}
+
+	private void SpawnedParticle(string particleNumber)
+	{
+		Transform transform2;
+		switch (particleNumber)
+		{
+		case "Bee_Balloon":
+			transform2 = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-yellow");
+			break;
+		case "Cat_Balloon":
+			transform2 = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-orange");
+			break;
+		case "Dog_Balloon":
+			transform2 = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-brown");
+			break;
+		case "Frob_Balloon":
+			transform2 = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-green");
+			break;
+		case "Geraffe_Balloon":
+			transform2 = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-orange");
+			break;
+		case "Lion_Balloon":
+			transform2 = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-orange");
+			break;
+		case "Monkey_Balloon":
+			transform2 = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-brown");
+			break;
+		case "Panda_Balloon":
+			transform2 = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-white");
+			break;
+		case "Penguin_balloon":
+			transform2 = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-white");
+			break;
+		case "Rabbit_Balloon":
+			transform2 = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-pink");
+			break;
+		case "Tiger_Balloon":
+			transform2 = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-yellow");
+			break;
+		default:
+			transform2 = ParticleSpawner.ParticlePool.Spawn("balloon blast-pink");
+			break;
+		}
+		transform2.SetParent(base.transform);
+		transform2.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+		transform2.gameObject.SetActive(true);
+		base.transform.Find("Image").GetComponent<Image>().DOFade(0f, 0.3f);
+	}
+
+	private IEnumerator Destroyobject(float Delay = 0f)
+	{
+		yield return new WaitForSeconds(Delay);
+		UnityEngine.Object.Destroy(base.gameObject);
+	}
+}
