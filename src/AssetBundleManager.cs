@@ -77,6 +77,11 @@ public class AssetBundleManager : MonoBehaviour
         LoadEnglishBundle();
         LoadBundleObjectVoices();
     }
+
+    void Start()
+    {
+        LoadSoundBundle();
+    }
     /// <summary>
     /// Chooses the pack at startup: the first run forces the EN locale and English, an EN locale
     /// keeps English, and otherwise the bundle saved under OtherLanguageName is loaded with its

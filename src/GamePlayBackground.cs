@@ -4,8 +4,6 @@
  * in PianoMode; each disable destroys it.
  */
 using UnityEngine;
-using AudioModule;
-using ModeModule;
 
 public class GamePlayBackground : MonoBehaviour
 {

@@ -9,8 +9,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using AudioModule;
-using ModeModule;
 
 public class GamePlayClose : MonoBehaviour
 {

@@ -5,7 +5,6 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using ModeModule;
 
 public class GamePlayClose_ModeWise : MonoBehaviour
 {

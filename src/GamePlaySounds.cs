@@ -4,8 +4,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using AudioModule;
-using ModeModule;
 
 public class GamePlaySounds : MonoBehaviour
 {

@@ -12,8 +12,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
-using AudioModule;
-using ModeModule;
 
 public class Gameplay_PictureMode : MonoBehaviour
 {

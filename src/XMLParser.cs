@@ -20,7 +20,7 @@ public class XMLParser
 		None
 	}
 
-	public static XDocument ParseXML(string path, FileLocation location, bool isEncrypted = true, string directoryName = "None")
+	public static XDocument ParseXML(string path, FileLocation location = FileLocation.ApplicationResource, bool isEncrypted = true, string directoryName = "None")
 	{
 		XDocument result = null;
 		switch (location)

@@ -1,0 +1,84 @@
+/*
+ * Holds the current language and its texts. Texts are read from Resources/Locale/<code>.xml as
+ * <string name="ID">text</string> elements; a language whose file the project does not ship keeps
+ * the English texts. Every change is announced through OnLocaleChangedEvent.
+ */
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class LocaleManager : Singleton<LocaleManager>
+{
+    public static event Action<Locale> OnLocaleChangedEvent;
+
+    [HideInInspector]
+    public Locale currentLocale;
+    public XDocument xDocLocale;
+
+    XDocument xDocEnglish;
+
+    List<Locale> lstLocale = new List<Locale>()
+    {
+        new Locale("English", "English", "EN", FontType.DefaultFont),
+        new Locale("Bengali", "বাংলা", "BN", FontType.RequiredFont),
+        new Locale("German", "Deutsch", "DE", FontType.DefaultFont),
+        new Locale("Spanish", "Español", "ES", FontType.DefaultFont),
+        new Locale("French", "Français", "FR", FontType.DefaultFont),
+        new Locale("Indonesian", "Bahasa Indonesia", "ID", FontType.DefaultFont),
+        new Locale("Hindi", "हिन्दी", "HI", FontType.RequiredFont),
+        new Locale("Italian", "Italiano", "IT", FontType.DefaultFont),
+        new Locale("Japanese", "日本語", "JP", FontType.RequiredFont),
+        new Locale("Korean", "한국어", "KO", FontType.RequiredFont),
+        new Locale("Marathi", "मराठी", "MR", FontType.RequiredFont),
+        new Locale("Punjabi", "ਪੰਜਾਬੀ", "PA", FontType.RequiredFont),
+        new Locale("Portuguese", "Português", "PT", FontType.DefaultFont),
+        new Locale("Russian", "Русский", "RU", FontType.DefaultFont),
+        new Locale("Tamil", "தமிழ்", "TA", FontType.RequiredFont),
+        new Locale("Telugu", "తెలుగు", "TE", FontType.RequiredFont),
+        new Locale("Turkish", "Türkçe", "TR", FontType.DefaultFont),
+        new Locale("Swahili", "Kiswahili", "ZA", FontType.DefaultFont)
+    };
+
+    void Awake()
+    {
+        xDocEnglish = XMLParser.ParseXML("Locale/EN");
+        ChangeLocale(GettingCurrentLocale._GetLocale());
+    }
+
+    public void ChangeLocale(string localeCode)
+    {
+        Locale locale = lstLocale.Find(l => l.languageLocale == localeCode.ToUpper()) ?? lstLocale[0];
+        if (locale.fontType != FontType.DefaultFont && locale.requiredFont == null)
+        {
+            locale.requiredFont = Resources.Load<Font>("Fonts/" + locale.languageLocale);
+        }
+        currentLocale = locale;
+        xDocLocale = XMLParser.ParseXML("Locale/" + locale.languageLocale) ?? xDocEnglish;
+        if (OnLocaleChangedEvent != null)
+        {
+            OnLocaleChangedEvent(currentLocale);
+        }
+    }
+
+    public string GetTextFromID(string textID)
+    {
+        return LocalizationExtention.GetTextFromID(textID);
+    }
+
+    public string GetIDFromText(string text)
+    {
+        XElement element = xDocEnglish.Descendants("string").FirstOrDefault(s => s.Value == text);
+        return element != null ? element.Attribute("name").Value : string.Empty;
+    }
+
+    public void ChangeFontForText(Text text)
+    {
+        if (currentLocale.fontType != FontType.DefaultFont)
+        {
+            text.font = currentLocale.requiredFont;
+        }
+    }
+}
