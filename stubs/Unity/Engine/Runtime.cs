@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Runtime.CompilerServices;
 using System.Threading;
 
@@ -96,9 +97,19 @@ namespace UnityEngine
                     if (f.IsLiteral || f.IsInitOnly) continue;
                     f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
                 }
-                try { t.TypeInitializer?.Invoke(null, null); }
+                try { if (t.TypeInitializer != null) RunTypeInitializer(t.TypeInitializer); }
                 catch (Exception e) { Debug.LogException(e); }
             }
+        }
+
+        /// <summary>Runs a type initializer again (reflection's Invoke does not run one that has already run).</summary>
+        static void RunTypeInitializer(ConstructorInfo init)
+        {
+            var method = new DynamicMethod("cctor", null, Type.EmptyTypes, init.DeclaringType.Module, true);
+            ILGenerator il = method.GetILGenerator();
+            il.Emit(OpCodes.Call, init);
+            il.Emit(OpCodes.Ret);
+            ((Action)method.CreateDelegate(typeof(Action)))();
         }
 
         internal static IEnumerable<GameObject> Roots() { return s_Roots.ToList(); }
