@@ -34,10 +34,11 @@ namespace UnityEngine
 
         public static implicit operator bool(Object o) { return !IsNull(o); }
 
+        /// <summary>The same object (a destroyed one too, so lists can still remove it), or null for a destroyed one.</summary>
         public override bool Equals(object other)
         {
             if (other == null) return IsNull(this);
-            return ReferenceEquals(this, other) && !m_Destroyed;
+            return ReferenceEquals(this, other);
         }
 
         public override int GetHashCode() { return m_InstanceID; }

@@ -22,7 +22,7 @@ namespace UnityEngine
         static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
         static readonly List<KeyValuePair<Object, double>> s_Destroys = new List<KeyValuePair<Object, double>>();
-        static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
         static Assembly[] s_GameAssemblies = new Assembly[0];
 
         [ThreadStatic] internal static GameObject ConstructingFor;
@@ -252,7 +252,7 @@ namespace UnityEngine
 
         internal static MethodInfo FindMethod(Type type, string name, int args)
         {
-            string key = type.FullName + "|" + name + "|" + args;
+            var key = (type, name, args);
             lock (s_Methods)
             {
                 if (s_Methods.TryGetValue(key, out MethodInfo cached)) return cached;
