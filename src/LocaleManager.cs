@@ -1,7 +1,9 @@
 /*
  * Holds the current language and its texts. Texts are read from Resources/Locale/<code>.xml as
  * <string name="ID">text</string> elements; a language whose file the project does not ship keeps
- * the English texts. Every change is announced through OnLocaleChangedEvent.
+ * the English texts. The chosen language is remembered in PlayerPrefs (CurrentLocale) and comes back
+ * at the next launch; the first launch takes the device's. Every change is announced through
+ * OnLocaleChangedEvent.
  */
 using System;
 using System.Collections.Generic;
@@ -45,7 +47,7 @@ public class LocaleManager : Singleton<LocaleManager>
     void Awake()
     {
         xDocEnglish = XMLParser.ParseXML("Locale/EN");
-        ChangeLocale(GettingCurrentLocale._GetLocale());
+        ChangeLocale(PlayerPrefs.GetString("CurrentLocale", GettingCurrentLocale._GetLocale()));
     }
 
     public void ChangeLocale(string localeCode)
@@ -56,6 +58,7 @@ public class LocaleManager : Singleton<LocaleManager>
             locale.requiredFont = Resources.Load<Font>("Fonts/" + locale.languageLocale);
         }
         currentLocale = locale;
+        PlayerPrefs.SetString("CurrentLocale", locale.languageLocale);
         xDocLocale = XMLParser.ParseXML("Locale/" + locale.languageLocale) ?? xDocEnglish;
         if (OnLocaleChangedEvent != null)
         {
