@@ -64,7 +64,7 @@ public class VideoModeGameplay : MonoBehaviour
     {
         GamePlayUI.Instance.EnableCloseButton();
         // The name is read for the current index before the index moves on.
-        GamePlayUI.Instance.currentScreenItem = VideoAssetBundleManager.Instance.getCurrentVideoItemName(currentPlayIndex);
+        GamePlayUI.Instance.currentScreenItem = VideoAssetBundleManager.Instance.getCurrentVideoItemName(VideoAssetBundleManager.Instance.lstVideoBundleDataDetails.FindIndex(f => f.Bundle_Id == lstVideoPlayorder[currentPlayIndex]));
 
         // Wraps to 0 after the last entry: with 3 ids, index 2 becomes 0.
         if (currentPlayIndex != lstVideoPlayorder.Count - 1)

@@ -1,7 +1,8 @@
 // Stand-in for the game's download and feedback servers: serves stubs/content on 127.0.0.1 by URL
-// path. GET /<path>/<pack> zips the folder of that name, GET /<path>/<pack>.manifest writes its
-// manifest (the zip's hash on the 6th line, its size in bytes on the 11th); a form POSTed to any
-// path is appended, one line per post, to the log file beside the content. Tests start it in-process.
+// path. GET /<path>/<pack> zips the folder of that name (entries stored uncompressed), GET
+// /<path>/<pack>.manifest writes its manifest (the zip's hash on the 6th line, its size in bytes on
+// the 11th), and a file at the path is sent as it is; a form POSTed to any path is appended, one
+// line per post, to the log file beside the content. Tests start it in-process.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -86,6 +87,12 @@ public sealed class ContentServer : IDisposable
                 return;
             }
             string path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath).Trim('/');
+            string file = Path.GetFullPath(Path.Combine(Root, path));
+            if (context.Request.HttpMethod == "GET" && file.StartsWith(Root + "/") && File.Exists(file))
+            {
+                Send(response, 200, File.ReadAllBytes(file), false);
+                return;
+            }
             bool manifest = path.EndsWith(".manifest");
             string folder = Path.GetFullPath(Path.Combine(Root, manifest ? path.Substring(0, path.Length - ".manifest".Length) : path));
             if (context.Request.HttpMethod != "GET" || !folder.StartsWith(Root + "/") || !Directory.Exists(folder) || Directory.GetDirectories(folder).Length > 0)
@@ -103,7 +110,7 @@ public sealed class ContentServer : IDisposable
         }
     }
 
-    /// <summary>The folder's files as zip entries, in name order with a fixed time, so the same content gives the same bytes.</summary>
+    /// <summary>The folder's files as zip entries, uncompressed, in name order with a fixed time, so the same content gives the same bytes.</summary>
     static byte[] Zip(string folder)
     {
         using (var buffer = new MemoryStream())
@@ -112,7 +119,7 @@ public sealed class ContentServer : IDisposable
             {
                 foreach (string file in Directory.GetFiles(folder).OrderBy(f => f, StringComparer.Ordinal))
                 {
-                    ZipArchiveEntry entry = zip.CreateEntry(Path.GetFileName(file));
+                    ZipArchiveEntry entry = zip.CreateEntry(Path.GetFileName(file), CompressionLevel.NoCompression);
                     entry.LastWriteTime = s_EntryTime;
                     using (Stream s = entry.Open()) s.Write(File.ReadAllBytes(file));
                 }
