@@ -90,6 +90,108 @@ public class DownloadTests : GameTest
         AssertNoExceptions();
     }
 
+    /// <summary>Taps a pack on the download screen and waits for the completed popup, then closes it.</summary>
+    void DownloadPack(string tab, int id)
+    {
+        Run("tap " + Packs + tab + "/" + tab + "_Panel/Container_" + id);
+        Assert.True(WaitFor(() => Shows("DownloadCompletedPopup")));
+        Run("tap UICanvas/DownloadCompletedPopup/btnClose", "wait 1");
+    }
+
+    [Fact]
+    public void J19_TheThirdDownloadWithinHalfAnHourWaitsForTheDeadline()
+    {
+        Start();
+        OpenDownloadsFromSettings();
+        DownloadPack("Images", 6);
+        Assert.Equal(string.Empty, PlayerPrefs.GetString("NextAssetBundleDownloadDate"));
+        DownloadPack("Images", 7);
+        DateTime deadline = Convert.ToDateTime(PlayerPrefs.GetString("NextAssetBundleDownloadDate"));
+        Assert.InRange((deadline - DateTime.Now).TotalMinutes, 29, 30);
+        Run("tap " + Packs + "Images/Images_Panel/Container_8", "wait 1");
+        Assert.Matches("^00:(29:[0-5][0-9]|30:00)$", TextOf("UICanvas/NextDownloadTimerPopup/txt_Timer"));
+        Assert.True(Shows(Packs + "Images/Images_Panel/Container_8/DownloadIcon"));
+        Assert.Equal("1,2,3,4,6,7", PlayerPrefs.GetString("PhotoBundleDownloadDataDetails"));
+        Run("tap UICanvas/NextDownloadTimerPopup/btnClose", "wait 1");
+        Assert.False(Shows("NextDownloadTimerPopup"));
+        AssertNoExceptions();
+
+        PlayerPrefs.SetString("NextAssetBundleDownloadDate", DateTime.Now.AddSeconds(-1).ToString());
+        Restart(online: true);
+        OpenDownloadsFromSettings();
+        DownloadPack("Images", 8);
+        Assert.Equal("1,2,3,4,6,7,8", PlayerPrefs.GetString("PhotoBundleDownloadDataDetails"));
+        Assert.Equal(1, PlayerPrefs.GetInt("TotalBundleDownloadedInHalfHour"));
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void J20_OfflineShowsThePopupAndADownloadCutMidwayFailsAndCanBeRetried()
+    {
+        Environment.SetEnvironmentVariable("GAME_REMOTE", null);
+        Start();
+        OpenDownloadsFromSettings();
+        Run("tap " + Packs + "Images/Images_Panel/Container_6", "wait 1");
+        Assert.True(Shows("NoInternetConnectionErrorPopup"));
+        Run("tap UICanvas/NoInternetConnectionErrorPopup/btnClose", "wait 1");
+        Assert.False(Shows("NoInternetConnectionErrorPopup"));
+        Assert.True(Shows(Packs + "Images/Images_Panel/Container_6/DownloadIcon"));
+        AssertNoExceptions();
+
+        Server.ThrottleBytesPerSecond = 10000;
+        Restart(online: true);
+        OpenDownloadsFromSettings();
+        Run("tap " + Packs + "Images/Images_Panel/Container_6", "wait 0.5");
+        Assert.True(Shows(Packs + "Images/Images_Panel/Container_6/Image_downloadBG"));
+        Application.internetReachability = NetworkReachability.NotReachable;
+        Assert.True(WaitFor(() => Shows("NoInternetConnectionErrorPopup")));
+        Assert.False(Shows(Packs + "Images/Images_Panel/Container_6/Image_downloadBG"));
+        Assert.Equal(string.Empty, PlayerPrefs.GetString("birds_pack_1_hash"));
+        Run("tap UICanvas/NoInternetConnectionErrorPopup/btnClose", "wait 1");
+
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Server.ThrottleBytesPerSecond = 0;
+        DownloadPack("Images", 6);
+        Assert.NotEqual(string.Empty, PlayerPrefs.GetString("birds_pack_1_hash"));
+        Assert.False(Shows(Packs + "Images/Images_Panel/Container_6"));
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void AManifestWithoutVersionABadHashOrAServerErrorEndsTheDownloadWithoutAPack()
+    {
+        string root = Path.Combine(DataDir, "server");
+        Directory.CreateDirectory(Path.Combine(root, "photos"));
+        string manifest = "ManifestFileVersion: 0\nAssetBundle: x\nHashes:\n  AssetFileHash:\n    serializedVersion: 2\n    Hash: {0}\nAssets:\n  Count: 3\n  Format: zip\nSize:\n  Bytes: 4096\n";
+        File.WriteAllText(Path.Combine(root, "photos", "birds_pack_1.manifest"), string.Format(manifest, "0123456789abcdef0123456789abcdef").Replace("ManifestFileVersion", "FileVersion"));
+        File.WriteAllText(Path.Combine(root, "photos", "sea_animals_pack_1.manifest"), string.Format(manifest, "00000000000000000000000000000000"));
+        File.WriteAllText(Path.Combine(root, "photos", "toys_pack_1.manifest"), string.Format(manifest, "0123456789abcdef0123456789abcdef"));
+        Server.Dispose();
+        Server = new ContentServer(root);
+        Server.Start();
+        Environment.SetEnvironmentVariable("GAME_REMOTE", Server.BaseUrl);
+        Start();
+        foreach (int id in new[] { 5, 6, 7 })
+        {
+            OpenDownloadsFromSettings();
+            Run("tap " + Packs + "Images/Images_Panel/Container_" + id, "wait 3");
+            Assert.False(Shows("DownloadCompletedPopup") || Shows("NoInternetConnectionErrorPopup"));
+            Run("tap UICanvas/SelectCategoryForDownload/btnClose", "wait 1", "tap UICanvas/Setting_Panel/btnClose", "wait 1");
+        }
+        Assert.Contains("Error: TEST ELSE invalid hash", LogSince(0));
+        OpenDownloadsFromSettings();
+        Run("tap " + Packs + "Images/Images_Panel/Container_8", "wait 3");
+        Assert.True(Shows("NoInternetConnectionErrorPopup"));
+        Assert.False(Shows("DownloadCompletedPopup"));
+        foreach (string pack in new[] { "wild_animals_pack_1", "birds_pack_1", "sea_animals_pack_1", "toys_pack_1" })
+        {
+            Assert.Equal(string.Empty, PlayerPrefs.GetString(pack + "_hash"));
+        }
+        Assert.Equal("1,2,3,4", PlayerPrefs.GetString("PhotoBundleDownloadDataDetails", "1,2,3,4"));
+        Assert.False(Directory.Exists(Path.Combine(DataDir, "UnityCache")));
+        AssertNoExceptions();
+    }
+
     /// <summary>Starts the game again (the more-apps help of the second launch already seen), online or not.</summary>
     void Restart(bool online)
     {
