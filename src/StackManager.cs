@@ -1,8 +1,8 @@
 /*
  * Keeps the open screens on a stack. Screens are loaded from Resources/Prefabs/UIScreens under the
  * UI canvas, stretched over it; the main screen pushes itself. A back press first asks the top
- * screen's OnBackButton where it has one, then closes it. When a game mode closes and nothing is
- * left, the main screen shows again behind the book with the menu music.
+ * screen's OnBackButton where it has one, then closes it. When a game mode closes (or nothing is
+ * left), the main screen shows again behind the book with the menu music.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -104,7 +104,7 @@ public class StackManager : Singleton<StackManager>
         }
         Destroy(topScreen);
         Singleton<UIAudioController>.Instance.PlayPopUpDespanSound();
-        if (PeekScreen() == null && mainScreen != null)
+        if (mainScreen != null && (PeekScreen() == null || topScreen.GetComponent<GamePlayUI>() != null))
         {
             ShowMainScreen();
         }
@@ -126,7 +126,10 @@ public class StackManager : Singleton<StackManager>
     void ShowMainScreen()
     {
         mainScreen.SetActive(true);
-        PushScreen(mainScreen);
+        if (PeekScreen() != mainScreen)
+        {
+            PushScreen(mainScreen);
+        }
         Singleton<GameUIController>.Instance.ShowBalloonAnimation(false);
         StartCoroutine(Singleton<BackgroundMusicController>.Instance.MainMenuBackgroundMusic());
     }

@@ -112,12 +112,27 @@ public sealed class GamePlayer : IDisposable
     public void Tap(string path)
     {
         GameObject target = Visible(path);
-        var data = new PointerEventData { pointerEnter = target, pointerPress = target, selectedObject = target, position = Vector2.zero };
+        var data = new PointerEventData { pointerEnter = target, pointerPress = target, selectedObject = target, position = ScreenPoint(target) };
         Deliver(() => ExecuteEvents.ExecuteHierarchy<IPointerEnterHandler>(target, data, (h, d) => h.OnPointerEnter((PointerEventData)d)));
         Deliver(() => ExecuteEvents.ExecuteHierarchy<IPointerDownHandler>(target, data, (h, d) => h.OnPointerDown((PointerEventData)d)));
         Deliver(() => ExecuteEvents.ExecuteHierarchy<IPointerUpHandler>(target, data, (h, d) => h.OnPointerUp((PointerEventData)d)));
         Deliver(() => ExecuteEvents.ExecuteHierarchy<IPointerClickHandler>(target, data, (h, d) => h.OnPointerClick((PointerEventData)d)));
         Runtime.Step();
+    }
+
+    /// <summary>Where the object shows on the screen: its root canvas's centre is the screen's, scaled as its CanvasScaler says.</summary>
+    static Vector2 ScreenPoint(GameObject target)
+    {
+        Transform root = target.transform.root;
+        Vector3 p = target.transform.position - root.position;
+        CanvasScaler scaler = root.GetComponent<CanvasScaler>();
+        float w = UnityEngine.Screen.width, h = UnityEngine.Screen.height, scale = 1f;
+        if (scaler != null && scaler.uiScaleMode == CanvasScaler.ScaleMode.ScaleWithScreenSize)
+        {
+            Vector2 r = scaler.referenceResolution;
+            scale = (float)Math.Pow(2, Mathf.Lerp((float)Math.Log2(w / r.x), (float)Math.Log2(h / r.y), scaler.matchWidthOrHeight));
+        }
+        return new Vector2(w / 2 + p.x * scale, h / 2 + p.y * scale);
     }
 
     /// <summary>Types into an InputField character by character, then ends the edit.</summary>

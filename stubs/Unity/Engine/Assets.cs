@@ -111,6 +111,8 @@ namespace UnityEngine
             if (file == null) return null;
             string ext = Path.GetExtension(file).ToLowerInvariant();
             string key = file + "|" + (ext == ".prefab" || ext == ".xml" || ext == ".txt" ? "" : type.FullName);
+            // As in Unity, a prefab loaded as a component type gives that component of its root.
+            if (ext == ".prefab" && typeof(Component).IsAssignableFrom(type)) return (Load(path, typeof(GameObject)) as GameObject)?.GetComponent(type);
             if (s_Cache.TryGetValue(key, out Object cached)) return cached;
             Object asset;
             if (ext == ".prefab") asset = ViewLoader.Load(file);
