@@ -157,7 +157,7 @@ public class PhotoAssetBundleManager : Singleton<PhotoAssetBundleManager>
         {            
             photoAudio = Singleton<BackgroundMusicController>.Instance.GetAssetBundleSound(PhotoName);
         }
-        else
+        else if (AssetBundleName != null && dictDownloadedBundles.ContainsKey(AssetBundleName))
         {
             AssetBundle assetBundle = dictDownloadedBundles[AssetBundleName];
             photoAudio = assetBundle.LoadAsset<AudioClip>(PhotoName);

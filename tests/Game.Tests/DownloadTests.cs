@@ -87,6 +87,7 @@ public class DownloadTests : GameTest
         Run("tap UICanvas/MainScreen/GameplayModes/PictureMode", "wait 1");
         Assert.True(Downloaded("Birds"));
         Assert.False(Downloaded("Toys"));
+        Assert.Equal("owl.jpg", PhotoAssetBundleManager.Instance.getSpriteFromDownloadAsset("owl", "birds_pack_1").name);
         AssertNoExceptions();
     }
 
@@ -96,6 +97,39 @@ public class DownloadTests : GameTest
         Run("tap " + Packs + tab + "/" + tab + "_Panel/Container_" + id);
         Assert.True(WaitFor(() => Shows("DownloadCompletedPopup")));
         Run("tap UICanvas/DownloadCompletedPopup/btnClose", "wait 1");
+    }
+
+    [Fact]
+    public void J18_VideoPackDownloadedFromSelectVideoPlaysInVideoMode()
+    {
+        Start();
+        Run("tap UICanvas/MainScreen/VideoMode", "wait 1", "tap UICanvas/Select Video/Download/Btn_6", "wait 1");
+        Run("tap UICanvas/DownloadFromSettingScreenPopup/btnDownload");
+        PassGate();
+        Assert.True(Game.Find(Packs + "Videos").GetComponent<Canvas>().enabled);
+        Assert.False(Game.Find(Packs + "Images").GetComponent<Canvas>().enabled);
+        DownloadPack("Videos", 6);
+        Assert.Equal("1,2,3,4,6", PlayerPrefs.GetString("VideoBundleDownloadDataDetails"));
+        Run("tap UICanvas/SelectCategoryForDownload/btnClose", "wait 1");
+        Run("tap UICanvas/MainScreen/VideoMode", "wait 1");
+        Assert.True(Shows("Select Video/Videos/Btn_6"));
+        Assert.False(Shows("Select Video/Download/Btn_6"));
+        int from = LogCount;
+        Run("tap UICanvas/Select Video/Videos/Btn_4");
+        var names = new List<string>();
+        for (int frame = 0; frame < 90; frame++)
+        {
+            Run("wait 0.03");
+            string name = TextOf("UICanvas/GamePlay/VideoMode(Clone)/ItemName");
+            if (!string.IsNullOrEmpty(name) && (names.Count == 0 || names[^1] != name)) names.Add(name);
+        }
+        string[] played = LogSince(from).Where(l => l.StartsWith("[video] play ")).Select(l => l.Substring(13)).ToArray();
+        Assert.Equal(new[] { "local_video_4", "tv_video_2.mp4", "local_video_1" }, played.Take(3));
+        Assert.Equal(new[] { "Goat", "Instruments", "Cat" }, names.Take(3));
+        AssertNoExceptions();
+        Restart(online: false);
+        Run("tap UICanvas/MainScreen/VideoMode", "wait 1");
+        Assert.True(Shows("Select Video/Videos/Btn_6"));
     }
 
     [Fact]
@@ -115,6 +149,12 @@ public class DownloadTests : GameTest
         Run("tap UICanvas/NextDownloadTimerPopup/btnClose", "wait 1");
         Assert.False(Shows("NextDownloadTimerPopup"));
         AssertNoExceptions();
+
+        Restart(online: true);
+        OpenDownloadsFromSettings();
+        Run("tap " + Packs + "Images/Images_Panel/Container_8", "wait 1");
+        Assert.True(Shows("NextDownloadTimerPopup"));
+        Assert.False(Shows(Packs + "Images/Images_Panel/Container_8/Image_downloadBG"));
 
         PlayerPrefs.SetString("NextAssetBundleDownloadDate", DateTime.Now.AddSeconds(-1).ToString());
         Restart(online: true);
@@ -136,6 +176,10 @@ public class DownloadTests : GameTest
         Run("tap UICanvas/NoInternetConnectionErrorPopup/btnClose", "wait 1");
         Assert.False(Shows("NoInternetConnectionErrorPopup"));
         Assert.True(Shows(Packs + "Images/Images_Panel/Container_6/DownloadIcon"));
+        Run("tap UICanvas/SelectCategoryForDownload/btnClose", "wait 1", "tap UICanvas/Setting_Panel/btnClose", "wait 1");
+        Run("tap UICanvas/MainScreen/VideoMode", "wait 1", "tap UICanvas/Select Video/Download/Btn_6", "wait 1");
+        Assert.True(Shows("NoInternetConnectionErrorPopup"));
+        Assert.False(Shows("DownloadFromSettingScreenPopup"));
         AssertNoExceptions();
 
         Server.ThrottleBytesPerSecond = 10000;

@@ -598,7 +598,8 @@ namespace UnityEngine
                 parent.m_Children.Add(root.transform);
             }
             else AddRoot(root);
-            ActivateTree(root);
+            // A scene's copy is activated by LoadScene, root by root, once.
+            if (!suppress) ActivateTree(root);
             return root;
         }
 
