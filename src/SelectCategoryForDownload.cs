@@ -214,6 +214,7 @@ public class SelectCategoryForDownload : MonoBehaviour {
                 if (lstBundleDataLocalImages[i].isStartBundleDownload)
                 {
                     Videos_Panel.Find("Container_" + lstBundleDataLocalImages[i].Bundle_Id).GetComponent<Image>().raycastTarget = false;
+                    VideoBundlePercentageText = Videos_Panel.Find("Container_" + lstBundleDataLocalImages[i].Bundle_Id + "/Image_downloadBG/Txt_Downloading").GetComponent<Text>();
                 }
             }
 

@@ -34,7 +34,7 @@ public sealed class ContentServer : IDisposable
     /// <summary>e.g. http://127.0.0.1:8089, the value for GAME_REMOTE; null until started.</summary>
     public string BaseUrl { get; private set; }
 
-    /// <summary>Bytes per second at which a pack's zip is sent, so a download spans frames and can be cut mid-way; 0 sends it at once.</summary>
+    /// <summary>Bytes per second at which a pack's zip is sent, so a download spans frames and can be cut mid-way; 0 sends it (or the rest of it) at once. Read for each tenth of a second sent.</summary>
     public int ThrottleBytesPerSecond { get; set; }
 
     /// <summary>Listens on 127.0.0.1:port, or on a free port when port is 0.</summary>
@@ -147,13 +147,14 @@ public sealed class ContentServer : IDisposable
     {
         response.StatusCode = status;
         response.ContentLength64 = body.Length;
-        int rate = throttled ? ThrottleBytesPerSecond : 0;
-        int step = rate > 0 ? Math.Max(1, rate / 10) : Math.Max(1, body.Length);
-        for (int sent = 0; sent < body.Length; sent += step)
+        for (int sent = 0; sent < body.Length;)
         {
-            if (sent > 0) Thread.Sleep(100);
-            response.OutputStream.Write(body, sent, Math.Min(step, body.Length - sent));
+            int rate = throttled ? ThrottleBytesPerSecond : 0;
+            int step = rate > 0 ? Math.Min(Math.Max(1, rate / 10), body.Length - sent) : body.Length - sent;
+            if (sent > 0 && rate > 0) Thread.Sleep(100);
+            response.OutputStream.Write(body, sent, step);
             response.OutputStream.Flush();
+            sent += step;
         }
         response.Close();
     }

@@ -6,18 +6,15 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
 public class DownloadTests : GameTest
 {
     static readonly string[] Words = { "Zero", "One", "Two", "Three", "Four", "Five", "Six", "Seven", "Eight", "Nine" };
     const string Packs = "UICanvas/SelectCategoryForDownload/SelectionDetailsPanel/";
-    protected ContentServer Server = new ContentServer();
-    readonly ITestOutputHelper m_Out;
+    ContentServer Server = new ContentServer();
 
-    public DownloadTests(ITestOutputHelper output)
+    public DownloadTests()
     {
-        m_Out = output;
         Server.Start();
         Environment.SetEnvironmentVariable("GAME_REMOTE", Server.BaseUrl);
     }
@@ -38,6 +35,22 @@ public class DownloadTests : GameTest
         Run("tap UICanvas/Setting_Panel/SelectionDetailsPanel/SettingScreen/Setting_Screen/btnDownload", "wait 1");
     }
 
+    /// <summary>Starts the game again (the more-apps help of the second launch already seen), online or not.</summary>
+    void Restart(bool online)
+    {
+        PlayerPrefs.SetInt("AppLaunchCountForHelp", 3);
+        Environment.SetEnvironmentVariable("GAME_REMOTE", online ? Server.BaseUrl : null);
+        Start();
+    }
+
+    /// <summary>Taps a pack on the download screen and waits for the completed popup, then closes it.</summary>
+    void DownloadPack(string tab, int id)
+    {
+        Run("tap " + Packs + tab + "/" + tab + "_Panel/Container_" + id);
+        Assert.True(WaitFor(() => Shows("DownloadCompletedPopup")));
+        Run("tap UICanvas/DownloadCompletedPopup/btnClose", "wait 1");
+    }
+
     /// <summary>Runs frames until the condition holds (at most the given game time); returns whether it held.</summary>
     bool WaitFor(Func<bool> condition, float seconds = 20)
     {
@@ -47,6 +60,11 @@ public class DownloadTests : GameTest
 
     string TextOf(string path) { return Game.Find(path)?.GetComponent<Text>().text; }
 
+    static bool IsPartway(string percentage)
+    {
+        return percentage != null && percentage.EndsWith("%") && float.TryParse(percentage.TrimEnd('%'), out float p) && p > 0 && p < 100;
+    }
+
     bool Downloaded(string category)
     {
         return Shows("Select Category/Panel/Categories/" + category + "/Toogle_true") && !Shows("Select Category/Panel/Categories/" + category + "/Download");
@@ -55,7 +73,7 @@ public class DownloadTests : GameTest
     [Fact]
     public void J17_PicturePackDownloadedByTapsIsPlayableAndStaysAfterARestartOffline()
     {
-        Server.ThrottleBytesPerSecond = 30000;
+        Server.ThrottleBytesPerSecond = 2000;
         Start();
         Run("tap UICanvas/MainScreen/GameplayModes/PictureMode", "wait 1");
         Assert.False(Downloaded("Birds"));
@@ -66,15 +84,13 @@ public class DownloadTests : GameTest
         Run("tap UICanvas/DownloadFromSettingScreenPopup/btnDownload");
         Assert.False(Shows("Select Category"));
         PassGate();
-        Run("tap " + Packs + "Images/Images_Panel/Container_6");
-        var shown = new List<string>();
-        Assert.True(WaitFor(() =>
-        {
-            shown.Add(TextOf(Packs + "Images/Images_Panel/Container_6/Image_downloadBG/Txt_Downloading"));
-            return Shows("DownloadCompletedPopup");
-        }));
-        m_Out.WriteLine(string.Join(" ", shown.Distinct()));
-        Assert.Contains(shown, s => s != null && s.EndsWith("%") && float.TryParse(s.TrimEnd('%'), out float p) && p > 0 && p < 100);
+        Run("tap " + Packs + "Images/Images_Panel/Container_6", "wait 0.6", "tap " + Packs + "Images/Images_Panel/Container_6");
+        Assert.True(Shows("DownloadProcessDisplayPopup/Main_Content/txt_message"));
+        Assert.True(WaitFor(() => IsPartway(TextOf(Packs + "Images/Images_Panel/Container_6/Image_downloadBG/Txt_Downloading"))
+            && IsPartway(TextOf("UICanvas/DownloadProcessDisplayPopup/Main_Content/txt_percentage"))));
+        Server.ThrottleBytesPerSecond = 0;
+        Assert.True(WaitFor(() => Shows("DownloadCompletedPopup")));
+        Assert.False(Shows("DownloadProcessDisplayPopup"));
         Assert.False(Shows(Packs + "Images/Images_Panel/Container_6"));
         Run("tap UICanvas/DownloadCompletedPopup/btnOk", "wait 1");
         Assert.True(Downloaded("Birds"));
@@ -91,16 +107,8 @@ public class DownloadTests : GameTest
         AssertNoExceptions();
     }
 
-    /// <summary>Taps a pack on the download screen and waits for the completed popup, then closes it.</summary>
-    void DownloadPack(string tab, int id)
-    {
-        Run("tap " + Packs + tab + "/" + tab + "_Panel/Container_" + id);
-        Assert.True(WaitFor(() => Shows("DownloadCompletedPopup")));
-        Run("tap UICanvas/DownloadCompletedPopup/btnClose", "wait 1");
-    }
-
     [Fact]
-    public void J18_VideoPackDownloadedFromSelectVideoPlaysInVideoMode()
+    public void J18_VideoPackDownloadedFromSelectVideoPlaysInVideoModeAndStaysAfterARestartOffline()
     {
         Start();
         Run("tap UICanvas/MainScreen/VideoMode", "wait 1", "tap UICanvas/Select Video/Download/Btn_6", "wait 1");
@@ -127,6 +135,7 @@ public class DownloadTests : GameTest
         Assert.Equal(new[] { "local_video_4", "tv_video_2.mp4", "local_video_1" }, played.Take(3));
         Assert.Equal(new[] { "Goat", "Instruments", "Cat" }, names.Take(3));
         AssertNoExceptions();
+
         Restart(online: false);
         Run("tap UICanvas/MainScreen/VideoMode", "wait 1");
         Assert.True(Shows("Select Video/Videos/Btn_6"));
@@ -182,7 +191,7 @@ public class DownloadTests : GameTest
         Assert.False(Shows("DownloadFromSettingScreenPopup"));
         AssertNoExceptions();
 
-        Server.ThrottleBytesPerSecond = 10000;
+        Server.ThrottleBytesPerSecond = 2000;
         Restart(online: true);
         OpenDownloadsFromSettings();
         Run("tap " + Packs + "Images/Images_Panel/Container_6", "wait 0.5");
@@ -198,6 +207,21 @@ public class DownloadTests : GameTest
         DownloadPack("Images", 6);
         Assert.NotEqual(string.Empty, PlayerPrefs.GetString("birds_pack_1_hash"));
         Assert.False(Shows(Packs + "Images/Images_Panel/Container_6"));
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void DownloadsReopenedDuringAVideoDownloadStillEndWithTheCompletedPopup()
+    {
+        Server.ThrottleBytesPerSecond = 1000;
+        Start();
+        OpenDownloadsFromSettings();
+        Run("tap UICanvas/SelectCategoryForDownload/TabSelectionPanel/btn-Videos", "wait 0.6", "tap " + Packs + "Videos/Videos_Panel/Container_6", "wait 0.6");
+        Run("tap UICanvas/SelectCategoryForDownload/btnClose", "wait 0.6", "tap UICanvas/Setting_Panel/SelectionDetailsPanel/SettingScreen/Setting_Screen/btnDownload", "wait 0.6");
+        Assert.False(Game.Find(Packs + "Videos/Videos_Panel/Container_6").GetComponent<Image>().raycastTarget);
+        Server.ThrottleBytesPerSecond = 0;
+        Assert.True(WaitFor(() => Shows("DownloadCompletedPopup")));
+        Assert.False(Shows(Packs + "Videos/Videos_Panel/Container_6"));
         AssertNoExceptions();
     }
 
@@ -234,14 +258,6 @@ public class DownloadTests : GameTest
         Assert.Equal("1,2,3,4", PlayerPrefs.GetString("PhotoBundleDownloadDataDetails", "1,2,3,4"));
         Assert.False(Directory.Exists(Path.Combine(DataDir, "UnityCache")));
         AssertNoExceptions();
-    }
-
-    /// <summary>Starts the game again (the more-apps help of the second launch already seen), online or not.</summary>
-    void Restart(bool online)
-    {
-        PlayerPrefs.SetInt("AppLaunchCountForHelp", 3);
-        Environment.SetEnvironmentVariable("GAME_REMOTE", online ? Server.BaseUrl : null);
-        Start();
     }
 
     public override void Dispose()
