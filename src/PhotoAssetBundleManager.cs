@@ -348,7 +348,7 @@ public class PhotoAssetBundleManager : Singleton<PhotoAssetBundleManager>
         float kb = 0;
         float percentage = 0;
         var waitfordelay = new WaitForSeconds(.1f);
-        while (www != null)
+        while (www != null && !www.isDone)
         {
             if (_downloadSize > 0)
             {

@@ -415,7 +415,7 @@ public class VideoAssetBundleManager : Singleton<VideoAssetBundleManager>
         float kb = 0f;
         float percentage = 0f;
         WaitForSeconds waitfordelay = new WaitForSeconds(0.1f);
-        while (www != null)
+        while (www != null && !www.isDone)
         {
             if (_downloadSize > 0 && www != null)
             {
@@ -430,8 +430,8 @@ public class VideoAssetBundleManager : Singleton<VideoAssetBundleManager>
                 downloadingProgress = 0f;
             }
             yield return waitfordelay;
-            // The loop exits when IsInternetAvailable reports no connection; progress is then set
-            // to 100.
+            // The loop exits when the request is done or IsInternetAvailable reports no
+            // connection; progress is then set to 100.
             if (!IsInternetAvailable())
             {
                 break;

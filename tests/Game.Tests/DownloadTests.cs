@@ -142,13 +142,24 @@ public class DownloadTests : GameTest
     }
 
     [Fact]
-    public void J19_TheThirdDownloadWithinHalfAnHourWaitsForTheDeadline()
+    public void J19_TheThirdDownloadWithinHalfAnHourWaitsForTheDeadlineAndALaterDownloadShowsItsOwnProgress()
     {
         Start();
         OpenDownloadsFromSettings();
         DownloadPack("Images", 6);
         Assert.Equal(string.Empty, PlayerPrefs.GetString("NextAssetBundleDownloadDate"));
-        DownloadPack("Images", 7);
+        Server.ThrottleBytesPerSecond = 2000;
+        Run("tap " + Packs + "Images/Images_Panel/Container_7");
+        var shown = new List<string>();
+        for (int i = 0; i < 20; i++)
+        {
+            Run("wait 0.1");
+            shown.Add(TextOf(Packs + "Images/Images_Panel/Container_7/Image_downloadBG/Txt_Downloading"));
+        }
+        Assert.DoesNotContain("100%", shown);
+        Server.ThrottleBytesPerSecond = 0;
+        Assert.True(WaitFor(() => Shows("DownloadCompletedPopup")));
+        Run("tap UICanvas/DownloadCompletedPopup/btnClose", "wait 1");
         DateTime deadline = Convert.ToDateTime(PlayerPrefs.GetString("NextAssetBundleDownloadDate"));
         Assert.InRange((deadline - DateTime.Now).TotalMinutes, 29, 30);
         Run("tap " + Packs + "Images/Images_Panel/Container_8", "wait 1");
