@@ -43,6 +43,15 @@ public abstract class GameTest : IDisposable
 
     protected bool Shows(string path) { return Game.Find(path.StartsWith("UICanvas/") || !path.Contains("/") && path.EndsWith("Controller") ? path : "UICanvas/" + path) != null; }
 
+    /// <summary>Passes the parent gate on screen: taps the digits its words name.</summary>
+    protected void PassGate()
+    {
+        string[] words = { "Zero", "One", "Two", "Three", "Four", "Five", "Six", "Seven", "Eight", "Nine" };
+        foreach (string w in Game.Find("UICanvas/ParentSectionPopUp/RandomPassword").GetComponent<UnityEngine.UI.Text>().text.Split(", "))
+            Run("tap UICanvas/ParentSectionPopUp/btn_" + Array.IndexOf(words, w));
+        Run("wait 1");
+    }
+
     /// <summary>Log lines (Debug and stand-ins) since the given count.</summary>
     protected string[] LogSince(int from) { lock (Game.Log) return Game.Log.Skip(from).ToArray(); }
 
