@@ -384,6 +384,7 @@ public class MultiUserController : Singleton<MultiUserController>
 	public void OnDeleteXml(string StudentName)
 	{
 		File.Delete(Application.persistentDataPath + "/" + StudentName + ".xml");
+		File.Delete(Application.persistentDataPath + "/" + StudentName + "_Categaries.xml");
 		IEnumerable<XElement> source = from d in xdoc_allUserData.Descendants("StudentName")
 			select d;
 		XElement[] array = source.ToArray();
@@ -415,6 +416,12 @@ public class MultiUserController : Singleton<MultiUserController>
 			XMLParser.SaveXML(xDocument, newXmlName + ".xml");
 		}
 		XMLParser.deleteFile(oldXmlName + ".xml", XMLParser.FileLocation.PersistantResource);
+		XDocument xCategories = XMLParser.ParseXML(oldXmlName + "_Categaries.xml", XMLParser.FileLocation.PersistantResource);
+		if (xCategories != null)
+		{
+			XMLParser.SaveXML(xCategories, newXmlName + "_Categaries.xml");
+		}
+		XMLParser.deleteFile(oldXmlName + "_Categaries.xml", XMLParser.FileLocation.PersistantResource);
 		XAttribute xAttribute = (from o in xdoc_allUserData.Descendants("StudentName")
 			where o.Attribute("Name").Value == oldXmlName
 			select o).FirstOrDefault().Attribute("Name");

@@ -85,7 +85,7 @@ public class ChildProfileTests : GameTest
         Assert.False(Shows("UICanvas/EditUserDetails"));
         Assert.Equal(new[] { "Child 1", "Tommy*", "Ann" }, Children());
         Assert.True(Saved("Tommy.xml"));
-        Assert.False(Saved("Tom.xml"));
+        Assert.False(Saved("Tom.xml") || Saved("Tom_Categaries.xml"));
         Assert.Equal("Tommy", TextOf(List + "Tommy/Text"));
         Assert.Equal("( Tommy )", TextOf(Settings + "btnAddChild/txt_UserName"));
 
@@ -94,7 +94,7 @@ public class ChildProfileTests : GameTest
         Tap("UICanvas/DeleteUserFromGame/btnYes");
         Assert.False(Shows("UICanvas/DeleteUserFromGame"));
         Assert.False(Shows(List + "Tommy"));
-        Assert.False(Saved("Tommy.xml"));
+        Assert.False(Saved("Tommy.xml") || Saved("Tommy_Categaries.xml"));
         Assert.Equal(new[] { "Child 1*", "Ann" }, Children());
         Assert.True(IsOn(List + "Child 1/Toggle"));
         Assert.Equal("Child 1", PlayerPrefs.GetString("CurrentActiveChild"));
