@@ -162,14 +162,14 @@ public class BalloonModeTests : GameTest
     {
         int[] count = new int[2];
         float[] rise = new float[2];
+        Start();
         for (int i = 0; i < 2; i++)
         {
-            Start();
             MultiUserController.Instance.SetCurrentChildValue("BalloonModeSpeed", i == 0 ? "1" : "3");
             Enter("Regular", 7f);
-            GameObject panel = Game.Find(Panel("Regular"));
-            count[i] = panel.GetComponentsInChildren<BalloonExplosion>().Length;
+            count[i] = Game.Find(Panel("Regular")).GetComponentsInChildren<BalloonExplosion>().Length;
             rise[i] = Game.Find(Panel("Regular") + "/RegularBalloon").transform.localPosition.y + 450;
+            Run("back", "wait 0.5", "back", "wait 3");
         }
         Assert.InRange(count[0], 3, 4);
         Assert.InRange(count[1], 9, 13);
@@ -182,7 +182,7 @@ public class BalloonModeTests : GameTest
     public void RegularBalloonBelowThePopLineDoesNotPop()
     {
         Start();
-        Enter("Regular", 1.3f);
+        Enter("Regular", 1.5f);
         GameObject balloon = Game.Find(Panel("Regular") + "/RegularBalloon");
         int log = LogCount;
         Run("tap " + Panel("Regular") + "/RegularBalloon", "wait 0.3");
