@@ -191,7 +191,7 @@ namespace UnityEngine
         static bool s_Mouse;
         static Vector3 s_MousePosition;
 
-        /// <summary>Host side: a touch at a screen point for the next frame (also mouse button 0).</summary>
+        /// <summary>Host side: a touch at a screen point for the next frame (also mouse button 0); it ends the frame after.</summary>
         public static void SimulateTouch(float x, float y)
         {
             s_Touches.Add(new Touch { fingerId = s_Touches.Count, position = new Vector2(x, y), phase = TouchPhase.Began });
@@ -202,14 +202,21 @@ namespace UnityEngine
         /// <summary>Host side: a key pressed for the next frame.</summary>
         public static void SimulateKeyDown(KeyCode key) { s_KeysDown.Add(key); }
 
+        /// <summary>A touch that began this frame ends the next (TouchPhase.Ended), as a lifted finger.</summary>
         internal static void EndFrame()
         {
+            List<Touch> ending = s_Touches.Where(t => t.phase == TouchPhase.Began).Select(t => { t.phase = TouchPhase.Ended; return t; }).ToList();
             s_Touches.Clear();
+            s_Touches.AddRange(ending);
             s_KeysDown.Clear();
             s_Mouse = false;
         }
 
-        internal static void Reset() { EndFrame(); }
+        internal static void Reset()
+        {
+            s_Touches.Clear();
+            EndFrame();
+        }
 
         public static int touchCount { get { return s_Touches.Count; } }
         public static Touch[] touches { get { return s_Touches.ToArray(); } }
