@@ -69,6 +69,7 @@ public class ReportTranslationerror : MonoBehaviour
 			Singleton<CommonAnimationController>.Instance.Object_Scale_Animation (thisGameObject.transform, 0f);
 			if (Entertext.text.Trim ().Length > 0) {
 				if (Singleton<GameUIController>.Instance.isInternetAvailable ()) {
+					Singleton<GameUIController>.Instance.postuserfeedback (Entertext.text, LocaleManager.Instance.currentLocale.languageName);
 					Entertext.text = "";
 					Singleton<GameUIController>.Instance.ShowReportTranslationToast (false);
 				} else {
