@@ -10,7 +10,6 @@ using Xunit;
 
 public class StoryAndAppsTests : GameTest
 {
-    static readonly string[] Words = { "Zero", "One", "Two", "Three", "Four", "Five", "Six", "Seven", "Eight", "Nine" };
     const string Story = "UICanvas/OurStoryScreen/";
     const string Mission = "UICanvas/OurMissionPrefab/";
     const string Panel = "UICanvas/Setting_Panel/";
@@ -33,13 +32,6 @@ public class StoryAndAppsTests : GameTest
     }
 
     void Tap(params string[] paths) { foreach (string p in paths) Run("tap " + p, "wait 1"); }
-
-    void PassGate()
-    {
-        foreach (string w in Game.Find("UICanvas/ParentSectionPopUp/RandomPassword").GetComponent<Text>().text.Split(", "))
-            Run("tap UICanvas/ParentSectionPopUp/btn_" + Array.IndexOf(Words, w));
-        Run("wait 1");
-    }
 
     void OpenSettings()
     {
