@@ -285,7 +285,7 @@ public class RhymesSetting : MonoBehaviour {
         {
             // Closes the timer or progress popup if it is on top of the stack, matched by a
             // substring of the screen name.
-            if (getVd.name.Contains("NextDownloadTimerPopup")|| getVd.name.Contains("DownloadProcessOfRhymesPopupPortrait"))
+            if (getVd.name.Contains("NextRhymesDownloadTimerPopup")|| getVd.name.Contains("DownloadProcessOfRhymesPopupPortrait"))
             {
                 Destroy(getVd);
                 Singleton<StackManager>.Instance.PopScreeen();
