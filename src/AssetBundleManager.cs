@@ -153,7 +153,7 @@ public class AssetBundleManager : MonoBehaviour
                 {
                     if (PlayerPrefs.HasKey("OtherLanguageName"))
                     {
-                        if (PlayerPrefs.GetString("OtherLanguageName") != defaultsName)
+                        if (PlayerPrefs.GetString("OtherLanguageName") != defaultsName && PlayerPrefs.GetString("OtherLanguageName") != assetName)
                         {
                             CacheOrDownloadAssetBundleCall(PlayerPrefs.GetString("OtherLanguageName"));
                         }
