@@ -35,10 +35,9 @@ public class DownloadTests : GameTest
         Run("tap UICanvas/Setting_Panel/SelectionDetailsPanel/SettingScreen/Setting_Screen/btnDownload", "wait 1");
     }
 
-    /// <summary>Starts the game again (the more-apps help of the second launch already seen), online or not.</summary>
+    /// <summary>Starts the game again, online or not.</summary>
     void Restart(bool online)
     {
-        PlayerPrefs.SetInt("AppLaunchCountForHelp", 3);
         Environment.SetEnvironmentVariable("GAME_REMOTE", online ? Server.BaseUrl : null);
         Start();
     }
