@@ -9,7 +9,6 @@ using Xunit;
 
 public class DownloadTests : GameTest
 {
-    static readonly string[] Words = { "Zero", "One", "Two", "Three", "Four", "Five", "Six", "Seven", "Eight", "Nine" };
     const string Packs = "UICanvas/SelectCategoryForDownload/SelectionDetailsPanel/";
     ContentServer Server = new ContentServer();
 
@@ -19,19 +18,19 @@ public class DownloadTests : GameTest
         Environment.SetEnvironmentVariable("GAME_REMOTE", Server.BaseUrl);
     }
 
-    void PassGate()
+    /// <summary>Passes the parent gate, then closes the "our mission" popup where the settings show it.</summary>
+    void PassTheGate()
     {
         Run("wait 1");
-        string code = Game.Find("UICanvas/ParentSectionPopUp/RandomPassword").GetComponent<Text>().text;
-        foreach (string w in code.Split(", ")) Run("tap UICanvas/ParentSectionPopUp/btn_" + Array.IndexOf(Words, w));
-        Run("wait 2");
+        PassGate();
+        Run("wait 1");
         if (Shows("OurMissionPrefab")) Run("back", "wait 1");
     }
 
     void OpenDownloadsFromSettings()
     {
         Run("tap UICanvas/MainScreen/btnSettings");
-        PassGate();
+        PassTheGate();
         Run("tap UICanvas/Setting_Panel/SelectionDetailsPanel/SettingScreen/Setting_Screen/btnDownload", "wait 1");
     }
 
@@ -82,7 +81,7 @@ public class DownloadTests : GameTest
         Run("tap UICanvas/Customize_SubCategory_Download/Panel/btnDownload", "wait 1");
         Run("tap UICanvas/DownloadFromSettingScreenPopup/btnDownload");
         Assert.False(Shows("Select Category"));
-        PassGate();
+        PassTheGate();
         Run("tap " + Packs + "Images/Images_Panel/Container_6", "wait 0.6", "tap " + Packs + "Images/Images_Panel/Container_6");
         Assert.True(Shows("DownloadProcessDisplayPopup/Main_Content/txt_message"));
         Assert.True(WaitFor(() => IsPartway(TextOf(Packs + "Images/Images_Panel/Container_6/Image_downloadBG/Txt_Downloading"))
@@ -112,7 +111,7 @@ public class DownloadTests : GameTest
         Start();
         Run("tap UICanvas/MainScreen/VideoMode", "wait 1", "tap UICanvas/Select Video/Download/Btn_6", "wait 1");
         Run("tap UICanvas/DownloadFromSettingScreenPopup/btnDownload");
-        PassGate();
+        PassTheGate();
         Assert.True(Game.Find(Packs + "Videos").GetComponent<Canvas>().enabled);
         Assert.False(Game.Find(Packs + "Images").GetComponent<Canvas>().enabled);
         DownloadPack("Videos", 6);
