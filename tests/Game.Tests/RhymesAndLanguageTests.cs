@@ -54,11 +54,11 @@ public class RhymesAndLanguageTests : GameTest
     public void DownloadShowsProgressThenCompletesAndTheThirdWaitsForTheTimer()
     {
         StartOnline();
-        server.ThrottleBytesPerSecond = 50;
+        server.ThrottleBytesPerSecond = 4000;
         OpenRhymes();
         Run("tap " + Rows + "Rhymes_2/downloadBtn", "wait 1.2");
         Assert.False(Shows(Rows + "Rhymes_2/downloadBtn"));
-        Assert.EndsWith("%", Game.Find(Rows + "Rhymes_2/downloadingStatue/Text_Percentage").GetComponent<Text>().text);
+        Assert.Matches("^[0-9]+%$", Game.Find(Rows + "Rhymes_2/downloadingStatue/Text_Percentage").GetComponent<Text>().text);
         Assert.True(Shows("DownloadProcessOfRhymesPopupPortrait/Main_Content/BackGround/Image_downloadingcircle/Text_Percentage"));
         Assert.False(Shows("DownloadProcessOfRhymesPopupPortrait/Main_Content/OtherRhymesDownloding"));
         for (int i = 0; i < 20 && !Shows("DownloadCompletedOfRhymesPopup"); i++) Run("wait 0.5");
