@@ -112,7 +112,7 @@ public sealed class GamePlayer : IDisposable
     public void Tap(string path)
     {
         GameObject target = Visible(path);
-        var data = new PointerEventData { pointerEnter = target, pointerPress = target, selectedObject = target, position = ScreenPoint(target) };
+        var data = new PointerEventData { pointerEnter = target, selectedObject = target, position = ScreenPoint(target) };
         Deliver(() => ExecuteEvents.ExecuteHierarchy<IPointerEnterHandler>(target, data, (h, d) => h.OnPointerEnter((PointerEventData)d)));
         Deliver(() => ExecuteEvents.ExecuteHierarchy<IPointerDownHandler>(target, data, (h, d) => h.OnPointerDown((PointerEventData)d)));
         Deliver(() => ExecuteEvents.ExecuteHierarchy<IPointerUpHandler>(target, data, (h, d) => h.OnPointerUp((PointerEventData)d)));

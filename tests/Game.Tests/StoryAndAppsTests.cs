@@ -283,7 +283,7 @@ public class StoryAndAppsTests : GameTest
     void AssertScale(Vector3 expected, string path)
     {
         Vector3 scale = Game.Find(path).transform.localScale;
-        Assert.True(Vector3.Distance(expected, scale) < 0.001f, path + " " + scale);
+        Assert.True((expected - scale).magnitude < 0.001f, path + " " + scale);
     }
 
     [Fact]

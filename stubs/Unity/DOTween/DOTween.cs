@@ -1,5 +1,5 @@
 // Stand-in for DOTween (DG.Tweening): tweens advance with the frame time and honour delay, loops
-// (-1 forever, Yoyo/Restart), From, ids, Kill/DOKill, OnStart/OnUpdate/OnComplete; eases are
+// (-1 forever, Yoyo/Restart), From, ids, Kill/DOKill, OnStart/OnComplete; eases are
 // linear. Also DOTween Pro's DOTweenAnimation.DORestartById.
 using System;
 using System.Collections.Generic;
@@ -62,7 +62,7 @@ namespace DG.Tweening
         internal float m_Elapsed;
         internal bool m_Started;
         internal bool m_Active = true;
-        internal TweenCallback m_OnStart, m_OnUpdate, m_OnComplete;
+        internal TweenCallback m_OnStart, m_OnComplete;
 
         internal abstract void Begin();
         internal abstract void Apply(float t);
@@ -83,7 +83,6 @@ namespace DG.Tweening
             {
                 int loops = Math.Max(1, m_Loops);
                 Apply(m_LoopType == LoopType.Yoyo && loops % 2 == 0 ? 0f : 1f);
-                m_OnUpdate?.Invoke();
                 m_Active = false;
                 DOTween.s_Active.Remove(this);
                 m_OnComplete?.Invoke();
@@ -92,10 +91,9 @@ namespace DG.Tweening
             float frac = (t - done * m_Duration) / m_Duration;
             if (m_LoopType == LoopType.Yoyo && done % 2 == 1) frac = 1f - frac;
             Apply(frac);
-            m_OnUpdate?.Invoke();
         }
 
-        public void Kill(bool complete = false)
+        internal void Kill(bool complete = false)
         {
             if (!m_Active) return;
             m_Active = false;
@@ -108,7 +106,6 @@ namespace DG.Tweening
             }
         }
 
-        public bool IsActive() { return m_Active; }
     }
 
     public class Tweener : Tween
@@ -175,7 +172,6 @@ namespace DG.Tweening
         public static T SetLoops<T>(this T t, int loops) where T : Tween { t.m_Loops = loops; return t; }
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { t.m_Loops = loops; t.m_LoopType = loopType; return t; }
         public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { t.m_OnStart = action; return t; }
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.m_OnUpdate = action; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.m_OnComplete = action; return t; }
         public static Tweener From(this Tweener t) { t.MakeFrom(); return t; }
     }

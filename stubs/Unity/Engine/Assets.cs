@@ -21,18 +21,9 @@ namespace UnityEngine
         public override string ToString() { return m_Text; }
     }
 
-    public class Texture : Object
-    {
-        public virtual int width { get { return 1; } }
-        public virtual int height { get { return 1; } }
-    }
-
-    public sealed class Texture2D : Texture { }
-
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; internal set; }
-        public Rect rect { get { return new Rect(0, 0, 100, 100); } }
+        internal Rect rect { get { return new Rect(0, 0, 100, 100); } }
     }
 
     public sealed class AudioClip : Object
@@ -61,13 +52,12 @@ namespace UnityEngine
 
         internal static Object Create(Type type, string name, byte[] data)
         {
-            if (type == null || type == typeof(Object)) type = typeof(Texture2D);
+            if (type == null || type == typeof(Object)) type = typeof(Sprite);
             if (!typeof(Object).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject)) return null;
             Object asset;
             if (type == typeof(TextAsset)) asset = new TextAsset(data == null ? string.Empty : Encoding.UTF8.GetString(data));
             else asset = (Object)Activator.CreateInstance(type, true);
             asset.m_Name = name;
-            if (asset is Sprite sprite) sprite.texture = new Texture2D { m_Name = name };
             if (asset is AudioClip clip && data != null) clip.m_Length = WavLength(data) ?? 1f;
             return asset;
         }

@@ -30,33 +30,9 @@ namespace UnityEngine
             set { m_GameObject.name = value; }
         }
 
-        public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
-
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
 
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-
-        public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
-
-        public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-
-        public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
-
-        public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
-
-        public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-
         public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
-
-        public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
-
-        public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
-
-        public bool CompareTag(string t) { return m_GameObject.CompareTag(t); }
     }
 
     public class Behaviour : Component
@@ -74,7 +50,7 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return m_Enabled && !m_Destroyed && m_GameObject.activeInHierarchy; } }
+        internal bool isActiveAndEnabled { get { return m_Enabled && !m_Destroyed && m_GameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -106,8 +82,6 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine) { Runtime.StopCoroutines(this, c => c == routine); }
 
-        public void StopAllCoroutines() { Runtime.StopCoroutines(this, c => true); }
-
         public void Invoke(string methodName, float time) { Runtime.AddInvoke(this, methodName, time, -1f); }
 
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Runtime.AddInvoke(this, methodName, time, repeatRate); }
@@ -120,6 +94,5 @@ namespace UnityEngine
 
         public bool IsInvoking() { return Runtime.IsInvoking(this, null); }
 
-        public static void print(object message) { Debug.Log(message); }
     }
 }

@@ -3,42 +3,27 @@
 // triggers and bools; no clips run), ParticleSystem, Rigidbody2D, MeshRenderer and TextMesh.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
     public sealed class Canvas : Behaviour
     {
         public int sortingOrder;
-        public bool overrideSorting;
-        public RenderMode renderMode;
-        public Camera worldCamera;
     }
 
     public sealed class Camera : Behaviour
     {
-        public float orthographicSize = 5f;
-
+        /// <summary>The first enabled camera of the scene.</summary>
         public static Camera main
         {
-            get
-            {
-                Camera first = null;
-                foreach (Object o in Runtime.FindObjects(typeof(Camera)))
-                {
-                    Camera c = (Camera)o;
-                    if (!c.enabled) continue;
-                    if (c.CompareTag("MainCamera")) return c;
-                    if (first == null) first = c;
-                }
-                return first;
-            }
+            get { return (Camera)Runtime.FindObjects(typeof(Camera)).FirstOrDefault(c => ((Camera)c).enabled); }
         }
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
-            float unit = orthographicSize / (Screen.height / 2f);
+            // An orthographic camera of size 5: half the screen's height is 5 world units.
+            float unit = 5f / (Screen.height / 2f);
             Vector3 p = transform.position;
             return new Vector3(p.x + (position.x - Screen.width / 2f) * unit, p.y + (position.y - Screen.height / 2f) * unit, position.z);
         }
@@ -50,7 +35,6 @@ namespace UnityEngine
         public float volume = 1f;
         public bool loop;
         public bool playOnAwake = true;
-        public bool mute;
         [NonSerialized] double m_PlayingUntil = -1;
 
         public bool isPlaying { get { return m_PlayingUntil > Runtime.s_Time; } }
@@ -65,7 +49,7 @@ namespace UnityEngine
         bool CanPlay(string what)
         {
             if (isActiveAndEnabled) return true;
-            Debug.LogWarning("Can not " + what + " a disabled audio source (" + name + ")");
+            Runtime.Log("Warning: Can not " + what + " a disabled audio source (" + name + ")");
             return false;
         }
 
@@ -81,8 +65,6 @@ namespace UnityEngine
             if (isPlaying && clip != null) Runtime.Log("[sound] stop " + clip.name + " on " + name);
             m_PlayingUntil = -1;
         }
-
-        public void Pause() { m_PlayingUntil = -1; }
 
         public void PlayOneShot(AudioClip oneShot) { PlayOneShot(oneShot, 1f); }
 
@@ -102,17 +84,8 @@ namespace UnityEngine
     public sealed class Animator : Behaviour
     {
         [NonSerialized] internal readonly List<string> m_Triggers = new List<string>();
-        [NonSerialized] readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
 
         public void SetTrigger(string name) { m_Triggers.Add(name); }
-
-        public void ResetTrigger(string name) { m_Triggers.Remove(name); }
-
-        public void SetBool(string name, bool value) { m_Bools[name] = value; }
-
-        public bool GetBool(string name) { return m_Bools.TryGetValue(name, out bool v) && v; }
-
-        public void Play(string stateName) { m_Triggers.Add(stateName); }
     }
 
     public sealed class ParticleSystem : Component
@@ -153,7 +126,7 @@ namespace UnityEngine
         public float mass = 1f;
         public bool simulated = true;
         public Vector2 velocity;
-        public float angularVelocity;
+        internal float angularVelocity;
 
         public void AddForce(Vector2 force, ForceMode2D mode) { velocity += force / mass; }
 

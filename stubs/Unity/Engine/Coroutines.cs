@@ -44,7 +44,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public virtual bool isDone { get { return true; } }
-        public virtual float progress { get { return isDone ? 1f : 0f; } }
     }
 
     /// <summary>A wait that a web request completes in real time (the frame may wait a little for it).</summary>

@@ -7,8 +7,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
     public sealed class GameObject : Object
     {
         [NonSerialized] internal readonly List<Component> m_Components = new List<Component>();
@@ -57,12 +55,6 @@ namespace UnityEngine
         [Obsolete("use activeSelf or activeInHierarchy")]
         public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
-        public string tag { get; set; } = "Untagged";
-
-        public int layer { get; set; }
-
-        public bool CompareTag(string t) { return tag == t; }
-
         public void SetActive(bool value)
         {
             if (m_Destroyed || m_ActiveSelf == value) return;
@@ -97,40 +89,13 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            return m_Components.FirstOrDefault(c => !c.m_Destroyed && (c.GetType().Name == type || c.GetType().FullName == type));
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>() { return m_Components.Where(c => !c.m_Destroyed && c is T).Cast<T>().ToArray(); }
 
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-
-        public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
-
-        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        /// <summary>Host side (tests): the components of that type on the active objects of this hierarchy.</summary>
+        public T[] GetComponentsInChildren<T>()
         {
-            List<T> found = new List<T>();
-            Collect(this, includeInactive, found);
-            return found.ToArray();
-        }
-
-        static void Collect<T>(GameObject go, bool includeInactive, List<T> found)
-        {
-            if (!includeInactive && !go.activeInHierarchy && !go.m_IsAsset) return;
-            found.AddRange(go.GetComponents<T>());
-            foreach (Transform child in go.transform.m_Children.ToList())
-            {
-                Collect(child.gameObject, includeInactive, found);
-            }
+            if (!activeInHierarchy) return new T[0];
+            return GetComponents<T>().Concat(m_Transform.m_Children.ToList().SelectMany(c => c.gameObject.GetComponentsInChildren<T>())).ToArray();
         }
 
         public T GetComponentInParent<T>()
@@ -143,13 +108,7 @@ namespace UnityEngine
             return default(T);
         }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        public void SendMessage(string methodName, object value)
         {
             bool received = false;
             foreach (Component c in m_Components.ToList())
@@ -160,33 +119,10 @@ namespace UnityEngine
                 received = true;
                 m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { value });
             }
-            if (!received && options == SendMessageOptions.RequireReceiver)
+            if (!received)
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
             }
-        }
-
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject root in Runtime.Roots())
-            {
-                if (!root.activeInHierarchy) continue;
-                Transform found = name.Contains("/") ? (root.name == name.Split('/')[0] ? root.transform.Find(name.Substring(name.IndexOf('/') + 1)) : null) : FindActive(root.transform, name);
-                if (found != null && found.gameObject.activeInHierarchy) return found.gameObject;
-            }
-            return null;
-        }
-
-        static Transform FindActive(Transform t, string name)
-        {
-            if (!t.gameObject.activeInHierarchy) return null;
-            if (t.name == name) return t;
-            foreach (Transform c in t.m_Children.ToList())
-            {
-                Transform f = FindActive(c, name);
-                if (f != null) return f;
-            }
-            return null;
         }
     }
 }

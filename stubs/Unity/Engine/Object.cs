@@ -19,8 +19,6 @@ namespace UnityEngine
             set { m_Name = value; }
         }
 
-        public int GetInstanceID() { return m_InstanceID; }
-
         internal static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
 
         public static bool operator ==(Object a, Object b)
@@ -58,8 +56,6 @@ namespace UnityEngine
             if (IsNull(obj)) return;
             Runtime.DestroyNow(obj);
         }
-
-        public static void DontDestroyOnLoad(Object target) { }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Runtime.Clone(original, null); }
 
@@ -106,7 +102,6 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type) { return Runtime.FindObjects(type).FirstOrDefault(); }
 
-        public static T[] FindObjectsOfType<T>() where T : Object { return Runtime.FindObjects(typeof(T)).Cast<T>().ToArray(); }
     }
 
     [AttributeUsage(AttributeTargets.Field)]

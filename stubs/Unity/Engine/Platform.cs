@@ -13,8 +13,6 @@ namespace UnityEngine
 {
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
-    public enum RuntimePlatform { Android = 11 }
-
     public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
 
     public static class Application
@@ -51,8 +49,6 @@ namespace UnityEngine
         public static string productName { get { return "Kids Learning Game"; } }
 
         public static string identifier { get { return "com.example.kidslearning"; } }
-
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
         public static void OpenURL(string url) { Runtime.Log("[device] open URL " + url); }
     }
@@ -103,13 +99,6 @@ namespace UnityEngine
         public const int SystemSetting = -2;
     }
 
-    public static class Time
-    {
-        public static float time { get { return (float)Runtime.s_Time; } }
-        public static float deltaTime { get { return Runtime.FrameTime; } }
-        public static int frameCount { get { return Runtime.s_FrameCount; } }
-    }
-
     public static class SystemInfo
     {
         public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
@@ -120,7 +109,6 @@ namespace UnityEngine
     {
         public static bool isDebugBuild { get { return false; } }
         public static void Log(object message) { Runtime.Log(message == null ? "Null" : message.ToString()); }
-        public static void LogWarning(object message) { Runtime.Log("Warning: " + message); }
         public static void LogError(object message) { Runtime.Log("Error: " + message); }
         public static void LogException(Exception exception) { Runtime.Log("Exception: " + exception); }
     }
@@ -142,19 +130,15 @@ namespace UnityEngine
                 if (parts.Length != 3) continue;
                 string key = Encoding.UTF8.GetString(Convert.FromBase64String(parts[1]));
                 string value = Encoding.UTF8.GetString(Convert.FromBase64String(parts[2]));
-                switch (parts[0])
-                {
-                    case "i": s_Values[key] = int.Parse(value, CultureInfo.InvariantCulture); break;
-                    case "f": s_Values[key] = float.Parse(value, CultureInfo.InvariantCulture); break;
-                    default: s_Values[key] = value; break;
-                }
+                if (parts[0] == "i") s_Values[key] = int.Parse(value, CultureInfo.InvariantCulture);
+                else s_Values[key] = value;
             }
         }
 
         public static void Save()
         {
             var lines = s_Values.Select(p =>
-                (p.Value is int ? "i" : p.Value is float ? "f" : "s") + "\t" +
+                (p.Value is int ? "i" : "s") + "\t" +
                 Convert.ToBase64String(Encoding.UTF8.GetBytes(p.Key)) + "\t" +
                 Convert.ToBase64String(Encoding.UTF8.GetBytes(Convert.ToString(p.Value, CultureInfo.InvariantCulture))));
             File.WriteAllLines(FilePath, lines);
@@ -163,8 +147,6 @@ namespace UnityEngine
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { return s_Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
         public static void SetInt(string key, int value) { s_Values[key] = value; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return s_Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
-        public static void SetFloat(string key, float value) { s_Values[key] = value; }
         public static string GetString(string key) { return GetString(key, string.Empty); }
         public static string GetString(string key, string defaultValue) { return s_Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
         public static void SetString(string key, string value) { s_Values[key] = value; }
@@ -178,7 +160,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
     }
@@ -194,7 +175,7 @@ namespace UnityEngine
         /// <summary>Host side: a touch at a screen point for the next frame (also mouse button 0); it ends the frame after.</summary>
         public static void SimulateTouch(float x, float y)
         {
-            s_Touches.Add(new Touch { fingerId = s_Touches.Count, position = new Vector2(x, y), phase = TouchPhase.Began });
+            s_Touches.Add(new Touch { position = new Vector2(x, y), phase = TouchPhase.Began });
             s_Mouse = true;
             s_MousePosition = new Vector3(x, y, 0);
         }
@@ -220,10 +201,8 @@ namespace UnityEngine
 
         public static int touchCount { get { return s_Touches.Count; } }
         public static Touch[] touches { get { return s_Touches.ToArray(); } }
-        public static Touch GetTouch(int index) { return s_Touches[index]; }
         public static Vector3 mousePosition { get { return s_MousePosition; } }
         public static bool GetMouseButton(int button) { return button == 0 && s_Mouse; }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && s_Mouse; }
         public static bool GetKeyDown(KeyCode key) { return s_KeysDown.Contains(key); }
     }
 
@@ -263,11 +242,7 @@ namespace UnityEngine
 
         public T GetStatic<T>(string fieldName) { return Result<T>(fieldName, new object[0]); }
 
-        public void CallStatic(string methodName, params object[] args) { Call(methodName, args); }
-
         public T CallStatic<T>(string methodName, params object[] args) { return Call<T>(methodName, args); }
-
-        public void SetStatic<T>(string fieldName, T value) { Runtime.Log("[android] " + m_Name + "." + fieldName + " = " + Describe(new object[] { value })); }
 
         static T Result<T>(string member, object[] args)
         {

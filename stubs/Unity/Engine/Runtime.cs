@@ -608,7 +608,6 @@ namespace UnityEngine
             var copy = new GameObject(source.name);
             copy.m_IsAsset = false;
             copy.m_ActiveSelf = source.m_ActiveSelf;
-            copy.tag = source.tag;
             map[source] = copy;
             foreach (Component c in source.m_Components)
             {
@@ -686,7 +685,9 @@ namespace UnityEngine
                 return copy;
             }
             if (!IsSerializableType(t)) return null;
-            object result = Activator.CreateInstance(t, true);
+            // As Unity's serializer: the default constructor where there is one, else no constructor.
+            object result = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
             CopySerialized(value, result, t, map);
             return result;
         }

@@ -16,7 +16,6 @@ namespace UnityEngine.EventSystems
     {
         public Vector2 position { get; set; }
         public GameObject pointerEnter { get; set; }
-        public GameObject pointerPress { get; set; }
     }
 
     public interface IEventSystemHandler { }
@@ -57,8 +56,6 @@ namespace UnityEngine.EventSystems
         public virtual void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
         public virtual void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
         public virtual void OnPointerClick(PointerEventData eventData) { Execute(EventTriggerType.PointerClick, eventData); }
-        internal bool Handles(EventTriggerType id) { return triggers.Exists(e => e.eventID == id); }
-        internal void Raise(EventTriggerType id, BaseEventData data) { Execute(id, data); }
     }
 
     /// <summary>Host side: delivers pointer events to the first handler up the hierarchy, as Unity's ExecuteEvents.ExecuteHierarchy.</summary>
@@ -76,21 +73,6 @@ namespace UnityEngine.EventSystems
                 if (handlers.Count == 0) continue;
                 foreach (T h in handlers) handler(h, data);
                 return t.gameObject;
-            }
-            return null;
-        }
-
-        /// <summary>Host side: an EventTrigger entry of another kind (BeginDrag, EndDrag...) on the first object up the hierarchy that has one.</summary>
-        public static GameObject ExecuteTrigger(GameObject target, EventTriggerType id, BaseEventData data)
-        {
-            for (Transform t = target.transform; t != null; t = t.parent)
-            {
-                EventTrigger trigger = t.gameObject.GetComponent<EventTrigger>();
-                if (trigger != null && trigger.isActiveAndEnabled && trigger.Handles(id))
-                {
-                    trigger.Raise(id, data);
-                    return t.gameObject;
-                }
             }
             return null;
         }

@@ -60,10 +60,6 @@ namespace UnityEngine.Events
         public List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
         [NonSerialized] internal List<Delegate> m_Listeners = new List<Delegate>();
 
-        public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
-
-        public void RemoveAllListeners() { m_Listeners.Clear(); }
-
         protected void InvokeAll(object[] args)
         {
             foreach (PersistentCall call in m_PersistentCalls.ToList()) call.Invoke(args);
@@ -75,7 +71,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { m_Listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { m_Listeners.Remove(call); }
         public void Invoke() { InvokeAll(new object[0]); }
     }
 
@@ -83,7 +78,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { m_Listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { m_Listeners.Remove(call); }
         public void Invoke(T0 arg0) { InvokeAll(new object[] { arg0 }); }
     }
 }

@@ -25,7 +25,6 @@ namespace UnityEngine.Networking
         internal string m_Error;
         internal byte[] m_Data;
         internal long m_Received;
-        internal long m_Total;
 
         public bool IsComplete { get { return m_Complete; } }
 
@@ -63,7 +62,6 @@ namespace UnityEngine.Networking
                 var request = new HttpRequestMessage(body == null ? HttpMethod.Get : HttpMethod.Post, url) { Content = body };
                 using (HttpResponseMessage response = await s_Client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, m_Cancel.Token))
                 {
-                    m_Total = response.Content.Headers.ContentLength ?? 0;
                     using (Stream stream = await response.Content.ReadAsStreamAsync())
                     using (var buffer = new MemoryStream())
                     {
@@ -105,7 +103,6 @@ namespace UnityEngine.Networking
     public class DownloadHandler
     {
         internal byte[] m_Data;
-        public byte[] data { get { return m_Data; } }
         public string text { get { return m_Data == null ? null : Encoding.UTF8.GetString(m_Data); } }
         internal virtual void Complete(UnityWebRequest request) { }
     }
@@ -137,7 +134,6 @@ namespace UnityEngine.Networking
     {
         internal UnityWebRequest m_Request;
         public override bool isDone { get { return m_Request.isDone; } }
-        public override float progress { get { return m_Request.downloadProgress; } }
         bool INetworkWait.IsComplete { get { return m_Request.m_Exchange == null || m_Request.m_Exchange.IsComplete; } }
     }
 
@@ -190,18 +186,6 @@ namespace UnityEngine.Networking
         public string error { get { return isDone ? m_Error : null; } }
 
         public ulong downloadedBytes { get { return m_Exchange == null ? 0 : (ulong)Interlocked.Read(ref m_Exchange.m_Received); } }
-
-        public float downloadProgress
-        {
-            get
-            {
-                if (isDone) return 1f;
-                if (m_Exchange == null || m_Exchange.m_Total <= 0) return 0f;
-                return (float)Interlocked.Read(ref m_Exchange.m_Received) / m_Exchange.m_Total;
-            }
-        }
-
-        public void Abort() { m_Exchange?.Abort(); }
 
         public void Dispose() { }
 

@@ -29,8 +29,8 @@ namespace Spine
     public class TrackEntry
     {
         public Animation animation;
-        public int TrackIndex;
-        public bool Loop;
+        internal int TrackIndex;
+        internal bool Loop;
         internal float m_Time;
     }
 
@@ -95,6 +95,6 @@ namespace Spine.Unity
 
         public AnimationState AnimationState { get { return state; } }
 
-        internal override void EngineUpdate() { state.Update(UnityEngine.Time.deltaTime); }
+        internal override void EngineUpdate() { state.Update(UnityEngine.Runtime.FrameTime); }
     }
 }

@@ -19,12 +19,7 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-
         public Sprite sprite;
-        public Type type;
-        public float fillAmount = 1f;
-        public bool preserveAspect;
 
         public void SetNativeSize()
         {
@@ -36,18 +31,11 @@ namespace UnityEngine.UI
     {
         public string text = string.Empty;
         public Font font;
-        public int fontSize = 14;
-        public TextAnchor alignment;
     }
-
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
-
-        public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -63,19 +51,12 @@ namespace UnityEngine.UI
         }
     }
 
-    public class ToggleGroup : UIBehaviour
-    {
-        public bool allowSwitchOff;
-    }
-
     public class Toggle : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
 
         public ToggleEvent onValueChanged = new ToggleEvent();
-        public Graphic graphic;
-        public ToggleGroup group;
         [SerializeField] bool m_IsOn;
 
         public bool isOn
@@ -85,7 +66,6 @@ namespace UnityEngine.UI
             {
                 if (m_IsOn == value) return;
                 m_IsOn = value;
-                if (graphic != null) graphic.enabled = value;
                 if (!gameObject.m_IsAsset) onValueChanged.Invoke(value);
             }
         }
@@ -93,7 +73,6 @@ namespace UnityEngine.UI
         public virtual void OnPointerClick(PointerEventData eventData)
         {
             if (!isActiveAndEnabled || !interactable) return;
-            if (m_IsOn && group != null && !group.allowSwitchOff) return;
             isOn = !isOn;
         }
     }
@@ -104,9 +83,6 @@ namespace UnityEngine.UI
         public class SliderEvent : UnityEvent<float> { }
 
         public SliderEvent onValueChanged = new SliderEvent();
-        public float minValue;
-        public float maxValue = 1f;
-        public bool wholeNumbers;
         [SerializeField] float m_Value;
 
         public float value
@@ -114,8 +90,7 @@ namespace UnityEngine.UI
             get { return m_Value; }
             set
             {
-                float v = Mathf.Clamp(value, minValue, maxValue);
-                if (wholeNumbers) v = Mathf.Round(v);
+                float v = Mathf.Clamp01(value);
                 if (m_Value == v) return;
                 m_Value = v;
                 if (!gameObject.m_IsAsset) onValueChanged.Invoke(v);
@@ -158,7 +133,6 @@ namespace UnityEngine.UI
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         public SubmitEvent onEndEdit = new SubmitEvent();
         [NonSerialized] public OnValidateInput onValidateInput;
-        public int characterLimit;
         public Text textComponent;
         [SerializeField] string m_Text = string.Empty;
 
@@ -168,7 +142,6 @@ namespace UnityEngine.UI
             set
             {
                 string v = value ?? string.Empty;
-                if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
                 if (m_Text == v) return;
                 m_Text = v;
                 if (textComponent != null) textComponent.text = v;
@@ -176,11 +149,10 @@ namespace UnityEngine.UI
             }
         }
 
-        /// <summary>Host side: one typed character, through onValidateInput ('\0' drops it) and the character limit.</summary>
+        /// <summary>Host side: one typed character, through onValidateInput ('\0' drops it).</summary>
         public void TypeCharacter(char c)
         {
             if (!isActiveAndEnabled || !interactable) return;
-            if (characterLimit > 0 && m_Text.Length >= characterLimit) return;
             if (onValidateInput != null) c = onValidateInput(m_Text, m_Text.Length, c);
             if (c == '\0') return;
             text = m_Text + c;
@@ -196,8 +168,6 @@ namespace UnityEngine.UI
         public class OptionData
         {
             public string text;
-            public Sprite image;
-            public OptionData() { }
             public OptionData(string text) { this.text = text; }
         }
 
@@ -235,12 +205,6 @@ namespace UnityEngine.UI
             RefreshShownValue();
         }
 
-        public void AddOptions(List<OptionData> data)
-        {
-            options.AddRange(data);
-            RefreshShownValue();
-        }
-
         /// <summary>Closes the option list (the stand-in shows none).</summary>
         public void Hide() { }
 
@@ -255,8 +219,6 @@ namespace UnityEngine.UI
         public RectTransform content;
         public bool horizontal = true;
         public bool vertical = true;
-        public float horizontalNormalizedPosition;
-        public float verticalNormalizedPosition;
         public Vector2 velocity;
     }
 

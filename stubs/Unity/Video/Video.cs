@@ -17,7 +17,6 @@ namespace UnityEngine.Video
         public event EventHandler loopPointReached;
 
         public VideoClip clip;
-        public bool isLooping;
         [NonSerialized] double m_EndsAt = -1;
 
         public bool isPlaying { get { return m_EndsAt > Runtime.s_Time; } }
@@ -34,7 +33,7 @@ namespace UnityEngine.Video
         internal override void EngineUpdate()
         {
             if (m_EndsAt < 0 || Runtime.s_Time < m_EndsAt) return;
-            m_EndsAt = isLooping ? Runtime.s_Time + clip.length : -1;
+            m_EndsAt = -1;
             loopPointReached?.Invoke(this);
         }
     }
