@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI: Image, Text, Button, Toggle, Slider, Scrollbar, InputField, Dropdown,
+// Stand-in for UnityEngine.UI: Image, Text, Button, Toggle, Slider, InputField, Dropdown,
 // ScrollRect, Outline, CanvasScaler and GraphicRaycaster. They keep their values and raise their
 // events as Unity's do; nothing is drawn (the Player prints the hierarchy as text).
 using System;
@@ -83,28 +83,6 @@ namespace UnityEngine.UI
         public class SliderEvent : UnityEvent<float> { }
 
         public SliderEvent onValueChanged = new SliderEvent();
-        [SerializeField] float m_Value;
-
-        public float value
-        {
-            get { return m_Value; }
-            set
-            {
-                float v = Mathf.Clamp01(value);
-                if (m_Value == v) return;
-                m_Value = v;
-                if (!gameObject.m_IsAsset) onValueChanged.Invoke(v);
-            }
-        }
-    }
-
-    public class Scrollbar : Selectable
-    {
-        [Serializable]
-        public class ScrollEvent : UnityEvent<float> { }
-
-        public ScrollEvent onValueChanged = new ScrollEvent();
-        public float size = 0.2f;
         [SerializeField] float m_Value;
 
         public float value
