@@ -165,7 +165,7 @@ public sealed class GamePlayer : IDisposable
         Runtime.Step();
     }
 
-    /// <summary>One touch at a screen point for one frame.</summary>
+    /// <summary>One touch at a screen point: the finger is down for one frame and lifted the next.</summary>
     public void Touch(float x, float y)
     {
         Input.SimulateTouch(x, y);
