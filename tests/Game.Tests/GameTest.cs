@@ -46,10 +46,15 @@ public abstract class GameTest : IDisposable
     /// <summary>Passes the parent gate on screen: taps the digits its words name.</summary>
     protected void PassGate()
     {
-        string[] words = { "Zero", "One", "Two", "Three", "Four", "Five", "Six", "Seven", "Eight", "Nine" };
-        foreach (string w in Game.Find("UICanvas/ParentSectionPopUp/RandomPassword").GetComponent<UnityEngine.UI.Text>().text.Split(", "))
-            Run("tap UICanvas/ParentSectionPopUp/btn_" + Array.IndexOf(words, w));
+        foreach (int d in GateCode()) Run("tap UICanvas/ParentSectionPopUp/btn_" + d);
         Run("wait 1");
+    }
+
+    /// <summary>The digits the parent gate shows as words.</summary>
+    protected int[] GateCode()
+    {
+        string[] words = { "Zero", "One", "Two", "Three", "Four", "Five", "Six", "Seven", "Eight", "Nine" };
+        return Game.Find("UICanvas/ParentSectionPopUp/RandomPassword").GetComponent<UnityEngine.UI.Text>().text.Split(", ").Select(w => Array.IndexOf(words, w)).ToArray();
     }
 
     /// <summary>Log lines (Debug and stand-ins) since the given count.</summary>

@@ -7,16 +7,10 @@ using Xunit;
 
 public class SettingsTests : GameTest
 {
-    static readonly string[] Words = { "Zero", "One", "Two", "Three", "Four", "Five", "Six", "Seven", "Eight", "Nine" };
     const string Gate = "UICanvas/ParentSectionPopUp/";
     const string Panel = "UICanvas/Setting_Panel/";
     const string Settings = Panel + "SelectionDetailsPanel/SettingScreen/Setting_Screen/";
     const string Modes = "UICanvas/MainScreen/GameplayModes/";
-
-    int[] Code()
-    {
-        return TextOf(Gate + "RandomPassword").Split(", ").Select(w => Array.IndexOf(Words, w)).ToArray();
-    }
 
     string TextOf(string path) { return Game.Find(path).GetComponent<Text>().text; }
 
@@ -25,8 +19,8 @@ public class SettingsTests : GameTest
     void OpenSettings(string button = "btnSettings")
     {
         Run("tap UICanvas/MainScreen/" + button, "wait 1");
-        foreach (int d in Code()) Run("tap " + Gate + "btn_" + d);
-        Run("wait 2");
+        PassGate();
+        Run("wait 1");
         if (Shows("OurMissionPrefab")) Run("back", "wait 1");
     }
 
@@ -45,7 +39,7 @@ public class SettingsTests : GameTest
     {
         Start();
         Run("tap UICanvas/MainScreen/btnSettings", "wait 1");
-        int[] code = Code();
+        int[] code = GateCode();
         Assert.Equal(4, code.Length);
         Assert.DoesNotContain(-1, code);
         foreach (int d in code) Run("tap " + Gate + "btn_" + d);
@@ -63,7 +57,7 @@ public class SettingsTests : GameTest
         Tap("UICanvas/MainScreen/btnSettings", Gate + "btnClose");
         Assert.False(Shows(Gate));
         Run("tap UICanvas/MainScreen/btnSettings", "wait 1");
-        int[] code = Code();
+        int[] code = GateCode();
         int wrong = (code[3] + 1) % 10;
         foreach (int d in code.Take(3).Append(wrong)) Run("tap " + Gate + "btn_" + d);
         Run("wait 1", "tap " + Gate + "btn_" + code[3], "wait 1");
