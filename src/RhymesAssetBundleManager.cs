@@ -389,7 +389,7 @@ public class RhymesAssetBundleManager : Singleton<RhymesAssetBundleManager>
         float percentage = 0;
         WaitForSeconds waitfordelay = new WaitForSeconds(0.1f);
 
-        while (www != null)
+        while (www != null && !www.isDone)
         {
             if (_downloadSize > 0 && www != null)
             {

@@ -183,7 +183,8 @@ public class PianoFireworkPhoneTests : GameTest
         Assert.Equal(ScreenOrientation.Portrait, UnityEngine.Screen.orientation);
         Assert.True(UnityEngine.Screen.autorotateToPortrait && !UnityEngine.Screen.autorotateToLandscapeLeft);
         Assert.True(Logged(log, "[sound] play PhoneModeBg on BackgroundMusicController"));
-        Run("back", "wait 0.5", "back", "wait 3");
+        Assert.True(Shows("UICanvas/GamePlay/GamePlayClose/Slider"));
+        Run("slide UICanvas/GamePlay/GamePlayClose/Slider 1", "wait 3");
         Assert.False(Shows("GamePlay"));
         Assert.Equal(ScreenOrientation.AutoRotation, UnityEngine.Screen.orientation);
         Assert.True(!UnityEngine.Screen.autorotateToPortrait && UnityEngine.Screen.autorotateToLandscapeLeft && UnityEngine.Screen.autorotateToLandscapeRight);

@@ -17,11 +17,11 @@ public class RhymesAndLanguageTests : GameTest
         Start();
     }
 
-    /// <summary>RhymesSettings' opener is phone mode's own script, which the first commit lacks.</summary>
+    /// <summary>Opens RhymesSettings by phone mode's rhymes button, entering phone mode first if needed.</summary>
     void OpenRhymes()
     {
-        Singleton<StackManager>.Instance.SpawnUIScreen("RhymesSettings");
-        Run("wait 1");
+        if (!Shows("GamePlay/PhoneMode(Clone)")) Run("tap UICanvas/MainScreen/GameplayModes/PhoneMode", "wait 4");
+        Run("tap UICanvas/GamePlay/PhoneMode(Clone)/btnRhymes", "wait 1");
     }
 
     void Download(int id)
