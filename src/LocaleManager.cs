@@ -25,23 +25,23 @@ public class LocaleManager : Singleton<LocaleManager>
     List<Locale> lstLocale = new List<Locale>()
     {
         new Locale("English", "English", "EN", FontType.DefaultFont),
-        new Locale("Bengali", "বাংলা", "BN", FontType.RequiredFont),
-        new Locale("German", "Deutsch", "DE", FontType.DefaultFont),
-        new Locale("Spanish", "Español", "ES", FontType.DefaultFont),
-        new Locale("French", "Français", "FR", FontType.DefaultFont),
-        new Locale("Indonesian", "Bahasa Indonesia", "ID", FontType.DefaultFont),
-        new Locale("Hindi", "हिन्दी", "HI", FontType.RequiredFont),
-        new Locale("Italian", "Italiano", "IT", FontType.DefaultFont),
-        new Locale("Japanese", "日本語", "JP", FontType.RequiredFont),
-        new Locale("Korean", "한국어", "KO", FontType.RequiredFont),
-        new Locale("Marathi", "मराठी", "MR", FontType.RequiredFont),
-        new Locale("Punjabi", "ਪੰਜਾਬੀ", "PA", FontType.RequiredFont),
-        new Locale("Portuguese", "Português", "PT", FontType.DefaultFont),
-        new Locale("Russian", "Русский", "RU", FontType.DefaultFont),
-        new Locale("Tamil", "தமிழ்", "TA", FontType.RequiredFont),
-        new Locale("Telugu", "తెలుగు", "TE", FontType.RequiredFont),
-        new Locale("Turkish", "Türkçe", "TR", FontType.DefaultFont),
-        new Locale("Swahili", "Kiswahili", "ZA", FontType.DefaultFont)
+        new Locale("Bengali", "Bengali", "BN", FontType.RequiredFont),
+        new Locale("German", "German", "DE", FontType.DefaultFont),
+        new Locale("Spanish", "Spanish", "ES", FontType.DefaultFont),
+        new Locale("French", "French", "FR", FontType.DefaultFont),
+        new Locale("Indonesian", "Indonesian", "ID", FontType.DefaultFont),
+        new Locale("Hindi", "Hindi", "HI", FontType.RequiredFont),
+        new Locale("Italian", "Italian", "IT", FontType.DefaultFont),
+        new Locale("Japanese", "Japanese", "JP", FontType.RequiredFont),
+        new Locale("Korean", "Korean", "KO", FontType.RequiredFont),
+        new Locale("Marathi", "Marathi", "MR", FontType.RequiredFont),
+        new Locale("Punjabi", "Punjabi", "PA", FontType.RequiredFont),
+        new Locale("Portuguese", "Portuguese", "PT", FontType.DefaultFont),
+        new Locale("Russian", "Russian", "RU", FontType.DefaultFont),
+        new Locale("Tamil", "Tamil", "TA", FontType.RequiredFont),
+        new Locale("Telugu", "Telugu", "TE", FontType.RequiredFont),
+        new Locale("Turkish", "Turkish", "TR", FontType.DefaultFont),
+        new Locale("Swahili", "Swahili", "ZA", FontType.DefaultFont)
     };
 
     void Awake()

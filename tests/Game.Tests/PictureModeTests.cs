@@ -93,6 +93,8 @@ public class PictureModeTests : GameTest
         OpenSettings();
         Run("tap UICanvas/Setting_Panel/SelectionDetailsPanel/SettingScreen/Setting_Screen/btnCustomize", "wait 1");
         Run("tap UICanvas/Customize Category/Panel/Categories/Common Words", "wait 1");
+        Assert.True(Shows(Sub + "TabSelectionPanel/Common/Selectbtn") && Game.Find(Sub + "SelectionDetailsPanel/Common").GetComponent<UnityEngine.Canvas>().enabled);
+        Assert.False(Shows(Sub + "TabSelectionPanel/Objects/Selectbtn") || Game.Find(Sub + "SelectionDetailsPanel/Objects").GetComponent<UnityEngine.Canvas>().enabled);
         Run("tap " + Sub + "SelectionDetailsPanel/Common/Container/ball", "tap " + Sub + "SelectionDetailsPanel/Common/Container/cup");
         Run("tap " + Sub + "TabSelectionPanel/Objects", "wait 1", "tap " + Sub + "SelectAll");
         Run("tap " + Sub + "btnClose", "wait 1");

@@ -136,6 +136,11 @@ public class RhymesAndLanguageTests : GameTest
         System.Environment.SetEnvironmentVariable("GAME_REMOTE", null);
         Start();
         Assert.Equal("frenchsound", AssetBundleManager.Instance.downloadedBundle.name);
+        Run("tap UICanvas/MainScreen/GameplayModes/PictureMode", "wait 1", "tap UICanvas/Select Category/Panel/btnPlay", "wait 2");
+        Text name = Game.Find("UICanvas/GamePlay/PictureMode(Clone)/ItemName").GetComponent<Text>();
+        string first = name.text;
+        for (int i = 0; i < 200 && name.text == first; i++) Run("wait 0.1");
+        Assert.NotEqual(first, name.text);
         AssertNoExceptions();
     }
 
