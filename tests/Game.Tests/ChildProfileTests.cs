@@ -36,10 +36,7 @@ public class ChildProfileTests : GameTest
     void OpenProfiles()
     {
         Start();
-        Tap("UICanvas/MainScreen/btnSettings");
-        PassGate();
-        Run("wait 1");
-        if (Shows("OurMissionPrefab")) Run("back", "wait 1");
+        OpenThroughGate();
         Tap(Settings + "btnAddChild");
     }
 

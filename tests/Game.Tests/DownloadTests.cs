@@ -18,19 +18,9 @@ public class DownloadTests : GameTest
         Environment.SetEnvironmentVariable("GAME_REMOTE", Server.BaseUrl);
     }
 
-    /// <summary>Passes the parent gate, then closes the "our mission" popup where the settings show it.</summary>
-    void PassTheGate()
-    {
-        Run("wait 1");
-        PassGate();
-        Run("wait 1");
-        if (Shows("OurMissionPrefab")) Run("back", "wait 1");
-    }
-
     void OpenDownloadsFromSettings()
     {
-        Run("tap UICanvas/MainScreen/btnSettings");
-        PassTheGate();
+        OpenThroughGate();
         Run("tap UICanvas/Setting_Panel/SelectionDetailsPanel/SettingScreen/Setting_Screen/btnDownload", "wait 1");
     }
 
@@ -79,9 +69,8 @@ public class DownloadTests : GameTest
         Assert.Equal("Birds", TextOf("UICanvas/Customize_SubCategory_Download/Panel/Title"));
         Assert.True(Shows("Customize_SubCategory_Download/Panel/SelectionDetailsPanel/Birds/Container/owl"));
         Run("tap UICanvas/Customize_SubCategory_Download/Panel/btnDownload", "wait 1");
-        Run("tap UICanvas/DownloadFromSettingScreenPopup/btnDownload");
+        OpenThroughGate("UICanvas/DownloadFromSettingScreenPopup/btnDownload");
         Assert.False(Shows("Select Category"));
-        PassTheGate();
         Run("tap " + Packs + "Images/Images_Panel/Container_6", "wait 0.6", "tap " + Packs + "Images/Images_Panel/Container_6");
         Assert.True(Shows("DownloadProcessDisplayPopup/Main_Content/txt_message"));
         Assert.True(WaitFor(() => IsPartway(TextOf(Packs + "Images/Images_Panel/Container_6/Image_downloadBG/Txt_Downloading"))
@@ -110,8 +99,7 @@ public class DownloadTests : GameTest
     {
         Start();
         Run("tap UICanvas/MainScreen/VideoMode", "wait 1", "tap UICanvas/Select Video/Download/Btn_6", "wait 1");
-        Run("tap UICanvas/DownloadFromSettingScreenPopup/btnDownload");
-        PassTheGate();
+        OpenThroughGate("UICanvas/DownloadFromSettingScreenPopup/btnDownload");
         Assert.True(Game.Find(Packs + "Videos").GetComponent<Canvas>().enabled);
         Assert.False(Game.Find(Packs + "Images").GetComponent<Canvas>().enabled);
         DownloadPack("Videos", 6);
@@ -122,13 +110,7 @@ public class DownloadTests : GameTest
         Assert.False(Shows("Select Video/Download/Btn_6"));
         int from = LogCount;
         Run("tap UICanvas/Select Video/Videos/Btn_4");
-        var names = new List<string>();
-        for (int frame = 0; frame < 90; frame++)
-        {
-            Run("wait 0.03");
-            string name = TextOf("UICanvas/GamePlay/VideoMode(Clone)/ItemName");
-            if (!string.IsNullOrEmpty(name) && (names.Count == 0 || names[^1] != name)) names.Add(name);
-        }
+        var names = WatchVideoNames(90);
         string[] played = LogSince(from).Where(l => l.StartsWith("[video] play ")).Select(l => l.Substring(13)).ToArray();
         Assert.Equal(new[] { "local_video_4", "tv_video_2.mp4", "local_video_1" }, played.Take(3));
         Assert.Equal(new[] { "Goat", "Instruments", "Cat" }, names.Take(3));

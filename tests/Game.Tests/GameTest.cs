@@ -1,6 +1,7 @@
 // Starts the game as the Player does, in a fresh data folder, and drives it through the Player's
 // commands. One game at a time: the world is global.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -48,6 +49,28 @@ public abstract class GameTest : IDisposable
     {
         foreach (int d in GateCode()) Run("tap UICanvas/ParentSectionPopUp/btn_" + d);
         Run("wait 1");
+    }
+
+    /// <summary>Taps a protected button (the settings button unless named), passes the parent gate and closes the "our mission" popup that the settings show once.</summary>
+    protected void OpenThroughGate(string button = "UICanvas/MainScreen/btnSettings")
+    {
+        Run("tap " + button, "wait 1");
+        PassGate();
+        Run("wait 1");
+        if (Shows("OurMissionPrefab")) Run("back", "wait 1");
+    }
+
+    /// <summary>Runs the given number of frames in video mode; returns the video names shown, in turn.</summary>
+    protected List<string> WatchVideoNames(int frames)
+    {
+        var names = new List<string>();
+        for (int frame = 0; frame < frames; frame++)
+        {
+            Run("wait 0.03");
+            string name = Game.Find("UICanvas/GamePlay/VideoMode(Clone)/ItemName")?.GetComponent<UnityEngine.UI.Text>().text;
+            if (!string.IsNullOrEmpty(name) && (names.Count == 0 || names[^1] != name)) names.Add(name);
+        }
+        return names;
     }
 
     /// <summary>The digits the parent gate shows as words.</summary>

@@ -159,10 +159,7 @@ public class PianoFireworkPhoneTests : GameTest
     {
         Start();
         const string Settings = "UICanvas/Setting_Panel/SelectionDetailsPanel/SettingScreen/Setting_Screen/";
-        Run("tap UICanvas/MainScreen/btnSettings", "wait 1");
-        PassGate();
-        Run("wait 1");
-        if (Shows("OurMissionPrefab")) Run("back", "wait 1");
+        OpenThroughGate();
         Run("tap " + Settings + "toggle_FireworkVibration", "wait 1", "tap " + Settings + "toggle_Sound", "wait 1",
             "tap UICanvas/DisableMusicNotes/btnYes", "wait 1", "tap UICanvas/Setting_Panel/btnClose", "wait 1");
         int log = LogCount;

@@ -20,17 +20,9 @@ public class PictureModeTests : GameTest
         Assert.True(Shows("Select Category"));
     }
 
-    /// <summary>The settings button, then the parent gate's four digits as the words ask.</summary>
     void OpenSettings()
     {
-        string[] words = { "Zero", "One", "Two", "Three", "Four", "Five", "Six", "Seven", "Eight", "Nine" };
-        Run("tap UICanvas/MainScreen/btnSettings", "wait 1");
-        foreach (string w in Game.Find("UICanvas/ParentSectionPopUp/RandomPassword").GetComponent<Text>().text.Split(", "))
-        {
-            Run("tap UICanvas/ParentSectionPopUp/btn_" + Array.IndexOf(words, w));
-        }
-        Run("wait 1");
-        if (Shows("OurMissionPrefab")) Run("back", "wait 2");
+        OpenThroughGate();
         Assert.True(Shows("Setting_Panel"));
     }
 

@@ -16,14 +16,6 @@ public class SettingsTests : GameTest
 
     void Tap(params string[] paths) { foreach (string p in paths) Run("tap " + p, "wait 1"); }
 
-    void OpenSettings(string button = "btnSettings")
-    {
-        Run("tap UICanvas/MainScreen/" + button, "wait 1");
-        PassGate();
-        Run("wait 1");
-        if (Shows("OurMissionPrefab")) Run("back", "wait 1");
-    }
-
     static string Child(string name)
     {
         return XMLParser.ParseXML("Child 1.xml", XMLParser.FileLocation.PersistantResource).Root.Element("Prefference").Element(name).Attribute("Value").Value;
@@ -75,7 +67,7 @@ public class SettingsTests : GameTest
     public void J4_TabsSwitchPanelsAndClearTheirBadges()
     {
         Start();
-        OpenSettings("MoreApps");
+        OpenThroughGate("UICanvas/MainScreen/MoreApps");
         Assert.True(TabOpen("KidsGames"));
         Assert.False(TabOpen("SettingScreen"));
         Assert.False(Shows(Panel + "TabSelectionPanel/btn-KidsGames/Badge"));
@@ -100,7 +92,7 @@ public class SettingsTests : GameTest
     public void J5_MusicAndSoundSwitchesAreSavedForTheChildAndSurviveARestart()
     {
         Start();
-        OpenSettings();
+        OpenThroughGate();
         AudioSource music = Game.Find("BackgroundMusicController").GetComponent<AudioSource>();
         Assert.True(music.isPlaying);
         int n = LogCount;
@@ -134,7 +126,7 @@ public class SettingsTests : GameTest
     public void J6_OtherSwitchesAreSavedWhereTheCodeKeepsThem()
     {
         Start();
-        OpenSettings();
+        OpenThroughGate();
         Tap(Settings + "toggle_MoreApps", Settings + "toggle_ShowCategory", Settings + "toggle_IsShowNextButton",
             Settings + "toggle_CharacterIntro", Settings + "toggle_FireworkVibration");
         Assert.False(Shows("UICanvas/MainScreen/MoreApps"));
@@ -152,7 +144,7 @@ public class SettingsTests : GameTest
     public void J7_RepetitionLevelAndBalloonSpeedAreSavedForTheChild()
     {
         Start();
-        OpenSettings();
+        OpenThroughGate();
         Tap(Settings + "levelOption/Option_3", Settings + "SpeedOption/Option_1");
         Assert.Equal("3", Child("RepeatationNumber"));
         Assert.Equal("1", Child("BalloonModeSpeed"));
@@ -169,7 +161,7 @@ public class SettingsTests : GameTest
     public void J8_ASwitchedOffModeLeavesTheMainScreen()
     {
         Start();
-        OpenSettings();
+        OpenThroughGate();
         Tap(Settings + "btnVisibleMode", "UICanvas/VisibleMode/mainContainer/PianoMode");
         Assert.False(Shows(Modes + "PianoMode"));
         Assert.Equal(new Vector2(-142, 84), Game.Find(Modes + "BalloonMode").GetComponent<RectTransform>().anchoredPosition);
@@ -184,7 +176,7 @@ public class SettingsTests : GameTest
     public void TheLastVisibleModeStaysOn()
     {
         Start();
-        OpenSettings();
+        OpenThroughGate();
         const string List = "UICanvas/VisibleMode/mainContainer/";
         Tap(Settings + "btnVisibleMode", List + "BalloonMode", List + "PianoMode", List + "FireWorkMode", List + "PictureMode");
         Assert.False(Game.Find(List + "PhoneMode").GetComponent<Toggle>().interactable);

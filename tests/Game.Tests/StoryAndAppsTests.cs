@@ -33,14 +33,6 @@ public class StoryAndAppsTests : GameTest
 
     void Tap(params string[] paths) { foreach (string p in paths) Run("tap " + p, "wait 1"); }
 
-    void OpenSettings()
-    {
-        Tap("UICanvas/MainScreen/btnSettings");
-        PassGate();
-        Run("wait 1");
-        if (Shows("OurMissionPrefab")) Run("back", "wait 1");
-    }
-
     string Shared(int from)
     {
         Assert.Contains(LogSince(from), l => l.StartsWith("[android] currentActivity.startActivity("));
@@ -172,7 +164,7 @@ public class StoryAndAppsTests : GameTest
     {
         Online();
         Start();
-        OpenSettings();
+        OpenThroughGate();
         Tap(Settings + "btnReport");
         Game.Type(Report + "InputField", "   ");
         Run("wait 1");
@@ -216,7 +208,7 @@ public class StoryAndAppsTests : GameTest
     {
         Online();
         Start();
-        OpenSettings();
+        OpenThroughGate();
         Application.internetReachability = NetworkReachability.NotReachable;
         int n = LogCount;
         Tap(Settings + "General");
@@ -264,7 +256,7 @@ public class StoryAndAppsTests : GameTest
     public void NoHelpPopupWhenMoreAppsAreOffOrTheStoryWasRead()
     {
         Start();
-        OpenSettings();
+        OpenThroughGate();
         Tap(Settings + "toggle_MoreApps", Panel + "btnClose", "UICanvas/MainScreen/WhyItsFree");
         for (int launch = 2; launch <= 5; launch++)
         {
@@ -273,7 +265,7 @@ public class StoryAndAppsTests : GameTest
             Assert.False(Shows("OurStoryInitialHelpPopup"));
             if (launch == 2)
             {
-                OpenSettings();
+                OpenThroughGate();
                 Tap(Settings + "toggle_MoreApps", Panel + "btnClose");
             }
         }

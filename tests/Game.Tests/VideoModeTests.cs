@@ -1,7 +1,5 @@
 // J16: video mode plays the downloaded videos in order from the chosen one, wrapping, with their names.
-using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.UI;
 using Xunit;
 
 public class VideoModeTests : GameTest
@@ -16,13 +14,7 @@ public class VideoModeTests : GameTest
         Assert.True(Enumerable.Range(5, 5).All(i => Shows("Select Video/Download/Btn_" + i)));
         int from = LogCount;
         Run("tap UICanvas/Select Video/Videos/Btn_3");
-        var names = new List<string>();
-        for (int frame = 0; frame < 120; frame++)
-        {
-            Run("wait 0.03");
-            string name = Game.Find("UICanvas/GamePlay/VideoMode(Clone)/ItemName")?.GetComponent<Text>().text;
-            if (!string.IsNullOrEmpty(name) && (names.Count == 0 || names[^1] != name)) names.Add(name);
-        }
+        var names = WatchVideoNames(120);
         string[] played = LogSince(from).Where(l => l.StartsWith("[video] play ")).Select(l => l.Substring(13)).ToArray();
         Assert.Equal(new[] { "local_video_3", "local_video_4", "local_video_1", "local_video_2", "local_video_3" }, played.Take(5));
         Assert.Equal(new[] { "Dog", "Goat", "Cat", "Cow", "Dog" }, names.Take(5));
