@@ -108,8 +108,8 @@ public class PianoFireworkPhoneTests : GameTest
         Enter("PianoMode");
         var lion = new List<string>();
         var rabbit = new List<string>();
-        Game.Find(Piano + "Lion").GetComponent<SkeletonAnimation>().state.Start += e => lion.Add(e.animation.name);
-        Game.Find(Piano + "Rabbit").GetComponent<SkeletonAnimation>().state.Start += e => rabbit.Add(e.animation.name);
+        Game.Find(Piano + "Lion").GetComponent<SkeletonAnimation>().state.Complete += e => lion.Add(e.animation.name);
+        Game.Find(Piano + "Rabbit").GetComponent<SkeletonAnimation>().state.Complete += e => rabbit.Add(e.animation.name);
         Run("wait 9", "tap " + Piano + "Piano/Keys/Key_0", "wait 18", "tap " + Piano + "Piano/Keys/Key_1", "wait 9");
         Assert.Equal(new[] { "Entry_P_Mode", "Idle", "Pointing_DS", "Dance_Pose_1", "Dance_Loop_1", "Dance_Loop_1", "Dance_Loop_1_EB" }, lion.Take(7));
         Assert.Equal("Dance_Pose_2", lion[lion.IndexOf("Smile_S_Piano") + 1]);

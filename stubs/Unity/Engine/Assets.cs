@@ -16,8 +16,6 @@ namespace UnityEngine
     {
         readonly string m_Text;
         public TextAsset(string text) { m_Text = text; }
-        public string text { get { return m_Text; } }
-        public byte[] bytes { get { return Encoding.UTF8.GetBytes(m_Text); } }
         public override string ToString() { return m_Text; }
     }
 

@@ -131,13 +131,5 @@ namespace UnityEngine
         public int order { get; set; }
     }
 
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject
-        {
-            T obj = (T)Activator.CreateInstance(typeof(T), true);
-            obj.m_Name = string.Empty;
-            return obj;
-        }
-    }
+    public class ScriptableObject : Object { }
 }

@@ -112,8 +112,6 @@ namespace UnityEngine
             ((Action)method.CreateDelegate(typeof(Action)))();
         }
 
-        internal static IEnumerable<GameObject> Roots() { return s_Roots.ToList(); }
-
         /// <summary>The scene's root objects, in order.</summary>
         public static IReadOnlyList<GameObject> RootObjects { get { return s_Roots.Where(r => !r.m_Destroyed).ToList(); } }
 

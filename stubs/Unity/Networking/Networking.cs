@@ -228,8 +228,6 @@ namespace UnityEngine
 
         public byte[] bytes { get { return isDone ? m_Exchange.m_Data : null; } }
 
-        public string text { get { return bytes == null ? string.Empty : Encoding.UTF8.GetString(bytes); } }
-
         public AudioClip GetAudioClip(bool threeD, bool stream)
         {
             return (AudioClip)BlankAssets.Create(typeof(AudioClip), "clip", bytes ?? new byte[0]);

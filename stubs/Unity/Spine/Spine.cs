@@ -42,32 +42,19 @@ namespace Spine
         public delegate void TrackEntryDelegate(TrackEntry trackEntry);
         public delegate void TrackEntryEventDelegate(TrackEntry trackEntry, Event e);
 
-        public event TrackEntryDelegate Start, End, Complete;
+        public event TrackEntryDelegate Complete;
         public event TrackEntryEventDelegate Event;
 
         readonly Dictionary<int, TrackEntry> m_Tracks = new Dictionary<int, TrackEntry>();
 
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
-            if (m_Tracks.TryGetValue(trackIndex, out TrackEntry old))
-            {
-                m_Tracks.Remove(trackIndex);
-                End?.Invoke(old);
-            }
             var entry = new TrackEntry { animation = new Animation(animationName), TrackIndex = trackIndex, Loop = loop };
             m_Tracks[trackIndex] = entry;
-            Start?.Invoke(entry);
             return entry;
         }
 
-        public void ClearTracks()
-        {
-            foreach (TrackEntry entry in m_Tracks.Values.ToList())
-            {
-                m_Tracks.Remove(entry.TrackIndex);
-                End?.Invoke(entry);
-            }
-        }
+        public void ClearTracks() { m_Tracks.Clear(); }
 
         internal void Update(float delta)
         {
@@ -92,8 +79,6 @@ namespace Spine.Unity
         [NonSerialized] AnimationState m_State;
 
         public AnimationState state { get { return m_State ?? (m_State = new AnimationState()); } }
-
-        public AnimationState AnimationState { get { return state; } }
 
         internal override void EngineUpdate() { state.Update(UnityEngine.Runtime.FrameTime); }
     }

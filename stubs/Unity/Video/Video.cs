@@ -19,16 +19,12 @@ namespace UnityEngine.Video
         public VideoClip clip;
         [NonSerialized] double m_EndsAt = -1;
 
-        public bool isPlaying { get { return m_EndsAt > Runtime.s_Time; } }
-
         public void Play()
         {
             if (clip == null) return;
             m_EndsAt = Runtime.s_Time + clip.length;
             Runtime.Log("[video] play " + clip.name);
         }
-
-        public void Stop() { m_EndsAt = -1; }
 
         internal override void EngineUpdate()
         {
