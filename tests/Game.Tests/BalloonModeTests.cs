@@ -110,7 +110,7 @@ public class BalloonModeTests : GameTest
     {
         Start();
         Enter("Fruit");
-        GameObject fruit = Game.Find(Panel("Fruit")).GetComponentsInChildren<FruitExplosion>().First().gameObject;
+        GameObject fruit = Game.Find(Panel("Fruit")).transform.Cast<Transform>().First(t => t.GetComponent<FruitExplosion>() != null).gameObject;
         Assert.True(fruit.GetComponent<Rigidbody2D>().velocity.y > 0);
         int log = LogCount;
         Run("tap " + Panel("Fruit") + "/" + fruit.name, "wait 0.2");
@@ -167,7 +167,7 @@ public class BalloonModeTests : GameTest
         {
             MultiUserController.Instance.SetCurrentChildValue("BalloonModeSpeed", i == 0 ? "1" : "3");
             Enter("Regular", 7f);
-            count[i] = Game.Find(Panel("Regular")).GetComponentsInChildren<BalloonExplosion>().Length;
+            count[i] = Game.Find(Panel("Regular")).transform.Cast<Transform>().Count(t => t.gameObject.activeSelf && t.GetComponent<BalloonExplosion>() != null);
             rise[i] = Game.Find(Panel("Regular") + "/RegularBalloon").transform.localPosition.y + 450;
             Run("back", "wait 0.5", "back", "wait 3");
         }

@@ -91,13 +91,6 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() { return m_Components.Where(c => !c.m_Destroyed && c is T).Cast<T>().ToArray(); }
 
-        /// <summary>Host side (tests): the components of that type on the active objects of this hierarchy.</summary>
-        public T[] GetComponentsInChildren<T>()
-        {
-            if (!activeInHierarchy) return new T[0];
-            return GetComponents<T>().Concat(m_Transform.m_Children.ToList().SelectMany(c => c.gameObject.GetComponentsInChildren<T>())).ToArray();
-        }
-
         public T GetComponentInParent<T>()
         {
             for (Transform t = transform; t != null; t = t.parent)
