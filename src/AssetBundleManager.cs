@@ -221,6 +221,7 @@ public class AssetBundleManager : MonoBehaviour
                 hash = Hash128.Parse(hashRow.Split(':')[1].Trim());
                 string tempString = uwwManifest.downloadHandler.text.ToString().Split("\n".ToCharArray())[10];
                 downloadSize = int.Parse(tempString.Split(':')[1].Trim());
+                uwwManifest.Dispose();
                 if (hash.isValid)
                 {
                     string URLString = urlForSound + assetName;
@@ -357,14 +358,14 @@ public class AssetBundleManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Polls every 0.1 seconds until a bundle becomes current, the request is null or the
-    /// connection is lost, then sets the value to 100 whichever way the loop ended.
+    /// Polls every 0.1 seconds until a bundle becomes current, the request is null or done, or
+    /// the connection is lost, then sets the value to 100 whichever way the loop ended.
     /// </summary>
     IEnumerator ShowProgress(UnityWebRequest www)
     {
         downloadingProgress = 0;
         WaitForSeconds waitfordelay = new WaitForSeconds(0.1f);
-        while (!isDownloadedAssetBundle && www != null)
+        while (!isDownloadedAssetBundle && www != null && !www.isDone)
         {
             if (downloadSize > 0 && www != null)
             {

@@ -273,7 +273,9 @@ public class RhymesAssetBundleManager : Singleton<RhymesAssetBundleManager>
                                 lstRhymesBundleDataDetails[FindIndex].isStartBundleDownload = true;
                             }
                             string Downloadurl = BundlePackURL + assetName;
+                            _www.Dispose();
                             _www = UnityWebRequestAssetBundle.GetAssetBundle(Downloadurl, hashString, 0);
+                            isDownloadedAssetBundle = false;
                             StartCoroutine(ShowProgress(_www, assetName, downloadSize));
 
                             yield return _www.SendWebRequest();
@@ -344,6 +346,7 @@ public class RhymesAssetBundleManager : Singleton<RhymesAssetBundleManager>
 
                     string url = BundlePackURL + assetName;
 
+                    www.Dispose();
                     www = UnityWebRequestAssetBundle.GetAssetBundle(url, hashValue, 0);
 
                     yield return www.SendWebRequest();
@@ -376,6 +379,7 @@ public class RhymesAssetBundleManager : Singleton<RhymesAssetBundleManager>
                  
             }
 
+            isDownloadedAssetBundle = true;
             www.Dispose();
             www = null;
             Resources.UnloadUnusedAssets();
@@ -389,7 +393,7 @@ public class RhymesAssetBundleManager : Singleton<RhymesAssetBundleManager>
         float percentage = 0;
         WaitForSeconds waitfordelay = new WaitForSeconds(0.1f);
 
-        while (www != null && !www.isDone)
+        while (!isDownloadedAssetBundle && www != null && !www.isDone)
         {
             if (_downloadSize > 0 && www != null)
             {

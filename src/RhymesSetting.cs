@@ -271,14 +271,15 @@ public class RhymesSetting : MonoBehaviour {
 
     void OnRhymesBundleDownloadCompletedEvent(int CurrentId, bool isSuccessfullyDownload)
     {
-        // Stops polling and any pending progress popup and clears the running flag, so a new
-        // download can start.
+        // Stops polling and any pending progress popup and clears the running flag and row name,
+        // so a new download can start.
         if (IsInvoking("DisplayDownloadingProgressTextForRhymesBundle"))
             CancelInvoke("DisplayDownloadingProgressTextForRhymesBundle");
 
         if (IsInvoking("InvokeDownloadProcessDisplayPopup"))
             CancelInvoke("InvokeDownloadProcessDisplayPopup");
         isDownloadRhymesBundle = false;
+        downloadingRhymesName = null;
 
         GameObject getVd = Singleton<StackManager>.Instance.PeekScreen();
         if (getVd != null)
@@ -314,7 +315,7 @@ public class RhymesSetting : MonoBehaviour {
     }
     /// <summary>
     /// Label and name of the row being downloaded, set when a download starts or is found in Start;
-    /// later taps compare against the name.
+    /// later taps compare against the name, which is cleared when the download ends.
     /// </summary>
     Text RhymesBundlePercentageText;
     string downloadingRhymesName;

@@ -1,5 +1,6 @@
 // J21 (rhymes packs: which play, download with progress and limit, delete) and J22 (the saved
 // language pack at start), against the content server in-process.
+using System.IO;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
@@ -8,7 +9,7 @@ using Xunit;
 public class RhymesAndLanguageTests : GameTest
 {
     const string Rows = "UICanvas/RhymesSettings/RhymesContainer/";
-    readonly ContentServer server = new ContentServer();
+    ContentServer server = new ContentServer();
 
     void StartOnline()
     {
@@ -72,6 +73,39 @@ public class RhymesAndLanguageTests : GameTest
         Run("tap " + Rows + "Rhymes_4/downloadBtn", "wait 1.5");
         Assert.Matches(new Regex("^00:(29|30):[0-5][0-9]$"), Game.Find("UICanvas/NextRhymesDownloadTimerPopup/txt_Timer").GetComponent<Text>().text);
         Assert.True(Shows(Rows + "Rhymes_4/downloadBtn"));
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void AFailedDownloadTappedAgainAtTheLimitShowsOnlyTheTimer()
+    {
+        // The server has Humpty Dumpty's manifest but not its pack.
+        string root = Path.Combine(DataDir, "server"), content = Path.Combine(System.AppContext.BaseDirectory, "content");
+        foreach (string pack in new[] { "photos/birds_pack_1", "babyphone/rhymes/abcd_song" })
+        {
+            Directory.CreateDirectory(Path.Combine(root, pack));
+            foreach (string file in Directory.GetFiles(Path.Combine(content, pack))) File.Copy(file, Path.Combine(root, pack, Path.GetFileName(file)));
+        }
+        File.WriteAllText(Path.Combine(root, "babyphone/rhymes/humpty_dumpty.manifest"), "ManifestFileVersion: 0\n\n\n\n\n    Hash: 0123456789abcdef0123456789abcdef\n\n\n\n\n  Bytes: 4096\n");
+        server = new ContentServer(root);
+        StartOnline();
+        OpenRhymes();
+        Download(2); // the first of the two downloads allowed
+        Start();
+        // A picture pack downloads slowly meanwhile; its end uses up the allowance after the failure.
+        server.ThrottleBytesPerSecond = 2000;
+        OpenThroughGate();
+        Run("tap UICanvas/Setting_Panel/SelectionDetailsPanel/SettingScreen/Setting_Screen/btnDownload", "wait 1", "tap UICanvas/SelectCategoryForDownload/SelectionDetailsPanel/Images/Images_Panel/Container_6", "wait 0.5");
+        Run("tap UICanvas/SelectCategoryForDownload/btnClose", "wait 1", "tap UICanvas/Setting_Panel/btnClose", "wait 1");
+        OpenRhymes();
+        Run("tap " + Rows + "Rhymes_3/downloadBtn", "wait 1");
+        Assert.True(Shows("NoInternetConnectionErrorPopupPortrait"));
+        Run("tap UICanvas/NoInternetConnectionErrorPopupPortrait/btnClose", "wait 1");
+        server.ThrottleBytesPerSecond = 0;
+        for (int i = 0; i < 100 && PlayerPrefs.GetString("NextAssetBundleDownloadDate") == string.Empty; i++) Run("wait 0.1");
+        Run("tap " + Rows + "Rhymes_3/downloadBtn", "wait 1.5");
+        Assert.True(Shows("NextRhymesDownloadTimerPopup"));
+        Assert.False(Shows("DownloadProcessOfRhymesPopupPortrait"));
         AssertNoExceptions();
     }
 
