@@ -184,6 +184,8 @@ public class GamePlayUI : MonoBehaviour
 
     void onNextButtonHightAnimation()
     {
+        nextButtonTransform.GetChild(0).DOKill();
+        nextButtonTransform.GetChild(0).GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
         nextButtonTransform.GetChild(0).GetComponent<RectTransform>().DOScale(new Vector3(1.12f, 1.12f, 1.12f), 0.5f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.Linear);
     }
     private void DisableNextAndReplayButton()

@@ -17,7 +17,7 @@ public class AnimalBalloonExplosion : MonoBehaviour, IPointerEnterHandler, IEven
 
 	private void Start()
 	{
-		StartCoroutine("Destroyobject", 15f);
+		StartCoroutine("Destroyobject", 30f);
 	}
 
 	public void onballoonClick()

@@ -87,15 +87,15 @@ public class FruitExplosion : MonoBehaviour, IPointerEnterHandler, IEventSystemH
 				{
 					if (item.name.Contains("_L"))
 					{
-						component.AddForce(new Vector2(base.transform.position.x + UnityEngine.Random.Range(-100f, 0f), base.transform.position.y + UnityEngine.Random.Range(-25f, 30f)), ForceMode2D.Impulse);
+						component.AddForce(new Vector2(UnityEngine.Random.Range(-100f, 0f), UnityEngine.Random.Range(-25f, 30f)), ForceMode2D.Impulse);
 					}
 					else if (item.name.Contains("_M"))
 					{
-						component.AddForce(new Vector2(base.transform.position.x + UnityEngine.Random.Range(0f, 30f), base.transform.position.y + UnityEngine.Random.Range(-25f, 30f)), ForceMode2D.Impulse);
+						component.AddForce(new Vector2(UnityEngine.Random.Range(0f, 30f), UnityEngine.Random.Range(-25f, 30f)), ForceMode2D.Impulse);
 					}
 					else if (item.name.Contains("_R"))
 					{
-						component.AddForce(new Vector2(base.transform.position.x + UnityEngine.Random.Range(30f, 100f), base.transform.position.y + UnityEngine.Random.Range(-25f, 30f)), ForceMode2D.Impulse);
+						component.AddForce(new Vector2(UnityEngine.Random.Range(30f, 100f), UnityEngine.Random.Range(-25f, 30f)), ForceMode2D.Impulse);
 					}
 					component.AddTorque(UnityEngine.Random.Range(-30, 30));
 					StartCoroutine(OnExplode(component));

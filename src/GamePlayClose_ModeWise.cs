@@ -17,14 +17,15 @@ public class GamePlayClose_ModeWise : MonoBehaviour
     /// </summary>
     private bool isGetValueFirsttime;
     /// <summary>
-    /// Computed once when the component is created. A 2340x1080 screen gives about 2.17 and takes
-    /// the -70 branch, while 1920x1080 gives 1.78 and takes -45.
+    /// Computed once, on the first enable. A 2340x1080 screen gives about 2.17 and takes the -70
+    /// branch, while 1920x1080 gives 1.78 and takes -45.
     /// </summary>
-    private float AspectRatio = ((float)Screen.width / (float)Screen.height);
+    private float AspectRatio;
     private void OnEnable()
     {
         if (!isGetValueFirsttime) {
             isGetValueFirsttime = true;
+            AspectRatio = (float)Screen.width / (float)Screen.height;
             rectOffsetMax = thisRectTransform.offsetMax;
             rectOffsetMin = thisRectTransform.offsetMin;
             rectAnchoredPosition = thisRectTransform.anchoredPosition;

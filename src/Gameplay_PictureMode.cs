@@ -92,13 +92,13 @@ public class Gameplay_PictureMode : MonoBehaviour
             if (!GameUIController.Instance.isAPKforSoundTesting)
             {
                 // Removing the shown item stops repeats; once the copy is empty, the else branch
-                // refills it and picks again.
+                // refills it and picks again, unless the manager's list is empty too.
                 lstOfitemsShownInGameplay.RemoveAt(randIndex);
             }
 
             GamePlayUI.Instance.EnableCloseButton();
         }
-        else
+        else if (ObjectsCategoriesManager.Instance.lstOfObject.Count > 0)
         {
             LoadData();
         }
@@ -107,8 +107,9 @@ public class Gameplay_PictureMode : MonoBehaviour
     public void EnableNextAndReplayButton()
     {
         // Start and stop both use the method name, which lets StopCoroutine find and end a running
-        // transition before restarting it.
+        // transition before restarting it; its pending picture swap is cancelled with it.
         StopCoroutine("StartAnimationForChangeSprite");
+        CancelInvoke("SpawnRandomPicture");
         StartCoroutine("StartAnimationForChangeSprite");
     }
 

@@ -62,9 +62,10 @@ public class Piano_Play : MonoBehaviour
 
     IEnumerator PlayPiano_Sound(float delay = 0f)
     {
+        AudioClip clip = ClipToBePlayed;
         yield return new WaitForSeconds(delay);
 
-        thisAudioSource.PlayOneShot(ClipToBePlayed);
+        thisAudioSource.PlayOneShot(clip);
     }
 
     IEnumerator spawnMusicNotesParticle()

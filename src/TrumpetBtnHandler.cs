@@ -62,7 +62,8 @@ public class TrumpetBtnHandler : MonoBehaviour, IPointerDownHandler, IPointerEnt
         _isAnimationStart = true;
 
         thisRect.DOAnchorPosY(35, 0.15f);
-        yield return thisRect.DOScale(Release_btnScale, 0.15f);
+        thisRect.DOScale(Release_btnScale, 0.15f);
+        yield return new WaitForSeconds(0.15f);
         thisButtonImage.color = Release_btnColor;
 
         yield return new WaitForSeconds(0.1f);

@@ -61,7 +61,8 @@ public class XylophoneBarHandler : MonoBehaviour, IPointerDownHandler, IPointerE
     {
         _isAnimationStart = true;
 
-        yield return thisRect.DOScale(Release_btnScale, 0.15f);
+        thisRect.DOScale(Release_btnScale, 0.15f);
+        yield return new WaitForSeconds(0.15f);
         thisBarImage.color = Release_BarsColor;
 
         yield return new WaitForSeconds(0.05f);
