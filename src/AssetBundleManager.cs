@@ -225,6 +225,7 @@ public class AssetBundleManager : MonoBehaviour
                 if (hash.isValid)
                 {
                     string URLString = urlForSound + assetName;
+                    www.Dispose();
                     // Passing the hash makes Unity reuse a cached copy of this version when
                     // present and download and cache it otherwise; a CRC of 0 skips the CRC check.
                     www = UnityWebRequestAssetBundle.GetAssetBundle(URLString, hash, 0);
@@ -254,6 +255,7 @@ public class AssetBundleManager : MonoBehaviour
             }
 
             string URLString = urlForSound + assetName;
+            www.Dispose();
             www = UnityWebRequestAssetBundle.GetAssetBundle(URLString, hash, 0);
             yield return www.SendWebRequest();
             DownloadAssetBundle(assetName, www, hash);

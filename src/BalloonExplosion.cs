@@ -17,7 +17,7 @@ public class BalloonExplosion : MonoBehaviour, IPointerEnterHandler, IEventSyste
 
 	private void Start()
 	{
-		StartCoroutine("Destroyobject", 15f);
+		StartCoroutine("Destroyobject", 30f);
 	}
 
 	public void onballoonClick()

@@ -13,7 +13,7 @@ public class SmileyballoonExplosion : MonoBehaviour, IPointerEnterHandler
     // Use this for initialization
     void Start()
     {
-        StartCoroutine("Destroyobject", 15F);
+        StartCoroutine("Destroyobject", 30F);
     }
 
     public void onballoonClick()
