@@ -16,7 +16,7 @@ public class AddUserPopupScript : MonoBehaviour
     private void OnEnable()
     {
         InputField.text = string.Empty;
-        InputField.onValidateInput += delegate(string input, int charIndex, char addedChar) { return MyValidate(addedChar); };
+        InputField.onValidateInput = delegate(string input, int charIndex, char addedChar) { return MyValidate(addedChar); };
     }
 
     private char MyValidate(char charToValidate)

@@ -121,6 +121,7 @@ public class Customize_SubCategory : MonoBehaviour
                 _toggleItem.isOn = true;
                 Singleton<ObjectsCategoriesManager>.Instance.EnableDisableitems(Singleton<ObjectsCategoriesManager>.Instance.SelectedCustomizeCategory, CurrentOpenTab, _toggleItem.name, _toggleItem.isOn);
                 CanChnageToggleValue = true;
+                CheckForSelectAllToggle();
             }         
         }
 

@@ -143,9 +143,15 @@ public class GameUIController : Singleton<GameUIController>
 		// above.
 		form.AddField("isPaying", "0");
 		WWW www = new WWW (postURL,form);
-		// The coroutine only waits for the request to finish; nothing reads the response or any
-		// error.
+		// The coroutine waits for the request to finish; a failed post shows the connection-error
+		// toast in place of the success one, hidden after 0.45 seconds as the caller hides it.
 		yield return www;
+		if (www.error != null)
+		{
+			ShowReportTranslationToast(true);
+			Invoke("DisableReportTranslationToast", 0.45f);
+		}
+		www.Dispose();
 	}
 	
 	

@@ -1,8 +1,8 @@
 /*
  * Keeps one UI Text in step with the chosen language. While enabled, it listens to
  * LocaleManager.OnLocaleChangedEvent and, on each change and once on enable, swaps the font and
- * reapplies the string for txtID. An empty txtID is first filled by asking LocaleManager for the
- * ID of the current text.
+ * reapplies the string for txtID, with its placeholder value when one was given. An empty txtID is
+ * first filled by asking LocaleManager for the ID of the current text.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,6 +15,10 @@ public class LocaleText_uGUI : MonoBehaviour {
     private Text thisText;
 
     public string txtID = string.Empty;
+    /// <summary>
+    /// Placeholder and value given with txtID by setFormattedTextWithID; null for a plain text.
+    /// </summary>
+    public TextFormation formation;
 
     // Use this for initialization
     void Awake () {
@@ -50,7 +54,9 @@ public class LocaleText_uGUI : MonoBehaviour {
     {
         thisText.font = (locale.fontType == FontType.DefaultFont) ? defaultFont : locale.requiredFont;
 
-        if (txtID != string.Empty)
+        if (txtID != string.Empty && formation != null)
+            thisText.setFormattedTextWithID(txtID, formation);
+        else if (txtID != string.Empty)
             thisText.setTextWithID(txtID);
 
         // For HI and MR, an Outline in the text's own colour at zero offset is added once and

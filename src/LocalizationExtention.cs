@@ -3,7 +3,7 @@
  * in the locale XML that LocaleManager has loaded. Each ID setter keeps the current text when the
  * lookup comes back empty. On a hit, it stores the ID on the object's LocaleText_uGUI so that
  * component can reapply the text when the language changes. The formatted variants also replace
- * one placeholder with a supplied value.
+ * one placeholder with a supplied value; the Text one stores that value too, so it is reapplied.
  */
 using UnityEngine;
 using System.Xml.Linq;
@@ -28,7 +28,10 @@ public static class LocalizationExtention
         {
             LocaleText_uGUI locale_text = _txt.GetComponent<LocaleText_uGUI>();
             if (locale_text != null)
+            {
                 locale_text.txtID = _txtID;
+                locale_text.formation = null;
+            }
         }
 
         // A value of "@" marks a deliberately blank text, because an empty value counts as
@@ -43,7 +46,10 @@ public static class LocalizationExtention
         {
             LocaleText_uGUI locale_text = _txt.GetComponent<LocaleText_uGUI>();
             if (locale_text != null)
+            {
                 locale_text.txtID = _txtID;
+                locale_text.formation = formation;
+            }
 
             // Replaces every occurrence of the key; for example, "Level {0}" with key {0} and
             // value 5 becomes "Level 5".

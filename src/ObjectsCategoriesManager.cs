@@ -519,13 +519,13 @@ public class ObjectsCategoriesManager : Singleton<ObjectsCategoriesManager> {
 		ListOfCategories [0].IsCategoryEnable = true;
 		string animalName = ListOfCategories [0].Categoryname;
 
-		// Starts at the second listed name, so the first name in the list is never switched off in
-		// memory; each name must match a loaded category.
-		for(int i =1 ; i< lstAvaliableCategory.Count ; i++)
+		// Every listed name but the first loaded category is switched off in memory, as in the XML
+		// pass below; each name must match a loaded category.
+		for(int i =0 ; i< lstAvaliableCategory.Count ; i++)
 		{
 			Debug.Log (lstAvaliableCategory[i]);
 			int index = ListOfCategories.FindIndex (f => f.Categoryname == lstAvaliableCategory [i]);
-			ListOfCategories [index].IsCategoryEnable = false;
+			ListOfCategories [index].IsCategoryEnable = index == 0;
 		}
 
 		foreach (XElement xCategory in xdoc_categories.Root.Descendants("Category"))

@@ -79,6 +79,7 @@ public class ParentSectionScript : MonoBehaviour
     {
         btn_DeleteEnterDigit.gameObject.SetActive(false);
         IsEnterDIgit = 0;
+        CountWord = 0;
         DisplayPassword.text = string.Empty;
         PasswordToMatch = string.Empty;
         GenerateRandomPassword();

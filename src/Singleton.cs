@@ -31,7 +31,7 @@ public class Singleton<T> : MonoBehaviour where T : Component
 		{
 			instance = this as T;
 		}
-		else 
+		else if (instance != this)
 		{
 			Destroy (gameObject);
 		}

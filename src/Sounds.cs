@@ -193,6 +193,8 @@ public class AudioReplaceManager : Singleton<AudioReplaceManager>
         HttpWebResponse Responce = (HttpWebResponse)request.GetResponse();
         StreamReader reader = new StreamReader(Responce.GetResponseStream());
         string html = reader.ReadToEnd();
+        reader.Close();
+        Responce.Close();
         // The text of each quoted match, with double quotes removed, becomes a candidate file name
         // below.
         Regex regex = new Regex("<a [^>]*href=(?:'(?<href>.*?)')|(?:\"(?<href>.*?)\")", RegexOptions.IgnoreCase);

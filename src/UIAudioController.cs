@@ -53,9 +53,8 @@ public class UIAudioController : Singleton<UIAudioController>
     /// <param name="clip"></param>
     public void PlayMusicClip(AudioSource audio_source, AudioClip clip)
     {
-        // Music here is gated by the sound flag, not by the music flag that EnableBGSoundForUI
-        // checks.
-        if (Singleton<AudioManager>.Instance.isSoundEnabled)
+        // Music here is gated by the music flag, as in EnableBGSoundForUI.
+        if (Singleton<AudioManager>.Instance.isMusicEnabled)
         {
             if (clip != null)
             {
@@ -69,9 +68,9 @@ public class UIAudioController : Singleton<UIAudioController>
     {
         if (UIBgSound.isPlaying)
         {
-            // With From(), the tween runs from volume 0 up to the current volume over 2.5 seconds,
-            // and the source stops only when that tween completes.
-            UIBgSound.DOFade(0f, 2.5f).From().OnComplete(() => UIBgSound.Stop());
+            // The volume fades from its current level to 0 over 2.5 seconds, and the source stops
+            // only when that tween completes.
+            UIBgSound.DOFade(0f, 2.5f).OnComplete(() => UIBgSound.Stop());
         }
     }
     public void EnableBGSoundForUI()

@@ -21,8 +21,10 @@ public class VibationController : Singleton<VibationController>
 
     public void Vibrate()
     {
+        // Android's Vibrator has no parameterless vibrate, so this asks vibrate(long) for half a
+        // second.
         if (isAndroid())
-            vibrator.Call("vibrate");
+            vibrator.Call("vibrate", 500L);
         else
             Handheld.Vibrate();
     }

@@ -70,7 +70,7 @@ public class WhyItsfreeBannerScript : MonoBehaviour {
         {
             isAnimation = true;
             int currentWidth = Screen.width;
-            Singleton<InputController>.Instance.DisableInputForDelay(5f);
+            Singleton<InputController>.Instance.DisableInputForDelay(0.6f);
             // Previous only moves back from page 2 or higher.
             if (!isNextClick && currentPageCount > 1)
             {

@@ -200,6 +200,16 @@ public class StoryAndAppsTests : GameTest
         Run("wait 2");
         Assert.False(Shows("UICanvas/ReportTranslationerror"));
         Assert.Single(Posts());
+
+        // Online but the feedback server is down: the failed post is not shown as sent.
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        server.Stop();
+        Tap(Settings + "btnReport");
+        Run("type " + Report + "InputField Dog", "wait 1");
+        Run("tap " + Report + "SendBtn", "wait 0.2");
+        Assert.Equal("Connection error. Please check your internet connection.", Game.Find("UICanvas/ToastMessage/Text").GetComponent<Text>().text);
+        Run("wait 2");
+        Assert.False(toast.enabled);
         AssertNoExceptions();
     }
 
