@@ -6,13 +6,9 @@ public class DownloadingRunningDisplay : MonoBehaviour
     [SerializeField]
     Text txt_percentage;
 
-    void Start()
-    {
-        InvokeRepeating("DisplayDownloadingProgressTextForImageBundle", 0f, 0.25f);
-    }
-
     void OnEnable()
     {
+        InvokeRepeating("DisplayDownloadingProgressTextForImageBundle", 0f, 0.25f);
         PhotoAssetBundleManager.OnPhotoBundleDownloadCompleted += OnPhotoBundleDownloadCompleted;
     }
 

@@ -33,7 +33,7 @@ public class NetworkBar : MonoBehaviour
     {
         yield return new WaitForSeconds(4f);
 
-        for (int i = 1; i >= 0; i--)
+        for (int i = randBarCount - 1; i >= 0; i--)
         {
             yield return new WaitForSeconds(1);
             transform.GetChild(i).gameObject.SetActive(true);

@@ -56,6 +56,7 @@ public class PhotoAssetBundleManager : Singleton<PhotoAssetBundleManager>
     {
         currentTapDownloadAssetBundleId = 0;
         DefaultVideo = 4;
+        if (lstPhotoBundleDataDetails.Count > 0) return;
         lstPhotoBundleDataDetails.Add(new PhotoDownloadAssetBundleDetails(1, "Common Words", "Common Words", "Part1", false, true));
         lstPhotoBundleDataDetails.Add(new PhotoDownloadAssetBundleDetails(2, "Domestic Animals", "Domestic Animals", "Part1", false, true));
         lstPhotoBundleDataDetails.Add(new PhotoDownloadAssetBundleDetails(3, "Fruits", "Fruits", "Part1", false, true));
@@ -215,7 +216,7 @@ public class PhotoAssetBundleManager : Singleton<PhotoAssetBundleManager>
 
         if (!dictDownloadedBundles.ContainsKey(assetName))
         {
-            if (String.IsNullOrEmpty(currentHash) || (currentHash == String.Empty))
+            if (String.IsNullOrEmpty(currentHash) || (currentHash == String.Empty) || !Caching.IsVersionCached(assetName, Hash128.Parse(currentHash)))
             {
                 if (IsCalledFromDownload && IsInternetAvailable())
                 {
@@ -232,6 +233,10 @@ public class PhotoAssetBundleManager : Singleton<PhotoAssetBundleManager>
 						
 						request.Dispose();
 						request = null;
+                        if (OnPhotoBundleDownloadCompleted != null)
+                        {
+                            OnPhotoBundleDownloadCompleted(lstPhotoBundleDataDetails.Find(f => f.BundleAssetName == assetName).Bundle_Id, false);
+                        }
                     }
                     else if (request.downloadHandler.text.Contains("ManifestFileVersion") == true)
                     {
@@ -239,6 +244,7 @@ public class PhotoAssetBundleManager : Singleton<PhotoAssetBundleManager>
                         hash = Hash128.Parse(hashRow.Split(':')[1].Trim());
                         string downloadSizeRow = request.downloadHandler.text.ToString().Split("\n".ToCharArray())[10];
                         downloadSize = int.Parse(downloadSizeRow.Split(':')[1].Trim());
+                        request.Dispose();
 
                         if (hash.isValid)
                         {
@@ -250,8 +256,9 @@ public class PhotoAssetBundleManager : Singleton<PhotoAssetBundleManager>
                             string source = BundlePackURL + assetName;
 
                             request = UnityWebRequestAssetBundle.GetAssetBundle(source, hash);
-                            StartCoroutine(ShowProgress(request, assetName, downloadSize));
+                            Coroutine progress = StartCoroutine(ShowProgress(request, assetName, downloadSize));
                             yield return request.SendWebRequest();
+                            yield return progress;
 
                             bool isDownload = DownloadAssetBundle(assetName, request, hash);
                             int currentAssetBundleId = 0;
@@ -291,8 +298,24 @@ public class PhotoAssetBundleManager : Singleton<PhotoAssetBundleManager>
                         else
                         {
                             Debug.LogError("TEST ELSE invalid hash");
+                            if (OnPhotoBundleDownloadCompleted != null)
+                            {
+                                OnPhotoBundleDownloadCompleted(lstPhotoBundleDataDetails.Find(f => f.BundleAssetName == assetName).Bundle_Id, false);
+                            }
                         }
                     }
+                    else
+                    {
+                        request.Dispose();
+                        if (OnPhotoBundleDownloadCompleted != null)
+                        {
+                            OnPhotoBundleDownloadCompleted(lstPhotoBundleDataDetails.Find(f => f.BundleAssetName == assetName).Bundle_Id, false);
+                        }
+                    }
+                }
+                else
+                {
+                    IsCalledFromDownload = false;
                 }
             }
             else
@@ -306,6 +329,7 @@ public class PhotoAssetBundleManager : Singleton<PhotoAssetBundleManager>
                 if (Caching.IsVersionCached(assetName, hashValue))
                 {
                     UnityWebRequest unityCacheWWW = new UnityWebRequest();
+                    unityCacheWWW.Dispose();
                     string source = BundlePackURL + assetName;
                     unityCacheWWW = UnityWebRequestAssetBundle.GetAssetBundle(source, hashValue);
 
@@ -326,6 +350,7 @@ public class PhotoAssetBundleManager : Singleton<PhotoAssetBundleManager>
         if (www.error != null)
         {
             Debug.LogError("_downloadSize: TEST ELSE www error: " + www.error);
+            www.Dispose();
             return false;
         }
         PlayerPrefs.SetString(assetName + "_hash", hashString.ToString());
@@ -369,7 +394,10 @@ public class PhotoAssetBundleManager : Singleton<PhotoAssetBundleManager>
                 break;
             }
         }
-        downloadingProgress = 100;
+        if (www.isDone && www.error == null)
+        {
+            downloadingProgress = 100;
+        }
 
     }
 

@@ -72,7 +72,8 @@ public class SelectCategory : MonoBehaviour
     {
         if (IsSuccefullyDownload)
         {
-            CheckCategoryEnableDisable();
+            totalBandleDownloadString = string.Empty;
+            CheckCategoryEnableDisable(true);
         }
     }
 

@@ -133,6 +133,7 @@ public class SelectCategoryForDownload : MonoBehaviour {
         else
         {
             Videos_Panel.Find("Container_" + bundleId).GetComponent<Image>().raycastTarget = true;
+            Videos_Panel.Find("Container_" + bundleId + "/DownloadIcon").gameObject.SetActive(true);
             Singleton<StackManager>.Instance.SpawnUIScreen("NoInternetConnectionErrorPopup", false, true);
         }
 
@@ -213,8 +214,12 @@ public class SelectCategoryForDownload : MonoBehaviour {
 
                 if (lstBundleDataLocalImages[i].isStartBundleDownload)
                 {
+                    isDownloadVideoBundle = true;
                     Videos_Panel.Find("Container_" + lstBundleDataLocalImages[i].Bundle_Id).GetComponent<Image>().raycastTarget = false;
+                    Videos_Panel.Find("Container_" + lstBundleDataLocalImages[i].Bundle_Id + "/Image_downloadBG").gameObject.SetActive(true);
+                    Videos_Panel.Find("Container_" + lstBundleDataLocalImages[i].Bundle_Id + "/DownloadIcon").gameObject.SetActive(false);
                     VideoBundlePercentageText = Videos_Panel.Find("Container_" + lstBundleDataLocalImages[i].Bundle_Id + "/Image_downloadBG/Txt_Downloading").GetComponent<Text>();
+                    InvokeRepeating("DisplayDownloadingProgressTextForVideoBundle", 0, 0.25f);
                 }
             }
 
@@ -239,6 +244,8 @@ public class SelectCategoryForDownload : MonoBehaviour {
 
         if (Singleton<GameUIController>.Instance.nextScreen_fromParentSection != GameUIController.NEXTSCREEN_FROMPARENTSECTION.Images)
             OpenCloseTabSelectionDetails("Images", false);
+        else
+            OpenCloseTabSelectionDetails("Videos", false);
 
         CheckAndFireAnimation(CurrentOpenTab);
         OpenCloseTabSelectionDetails(CurrentOpenTab, true);

@@ -24,8 +24,9 @@ public class VideoAssetBundleManager : Singleton<VideoAssetBundleManager>
     public const string BundlePackURL = "https://assets.example/babyphone/video/";
 
     /// <summary>
-    /// Appends the catalogue on every enable; starting from an empty list, position p holds id p+1,
-    /// and the entries ending in true are ids 1–4, the ids at or below DefaultVideo.
+    /// Fills the catalogue on the first enable only, so a later enable keeps the entries and their
+    /// flags; position p holds id p+1, and the entries ending in true are ids 1–4, the ids at or
+    /// below DefaultVideo.
     /// </summary>
     void OnEnable()
     {
@@ -33,6 +34,7 @@ public class VideoAssetBundleManager : Singleton<VideoAssetBundleManager>
         currentTapDownloadAssetBundleId = 0;
 
         DefaultVideo = 4;
+        if (lstVideoBundleDataDetails.Count > 0) return;
 
         lstVideoBundleDataDetails.Add(new PhotoDownloadAssetBundleDetails(1,"Cat", "local_video_1", "Part1", false,true));
         lstVideoBundleDataDetails.Add(new PhotoDownloadAssetBundleDetails(2,"Cow", "local_video_2", "Part1", false,true));
@@ -224,9 +226,9 @@ public class VideoAssetBundleManager : Singleton<VideoAssetBundleManager>
 
     /// <summary>
     /// Loads one bundle by one of three paths. If it is already in the dictionary, it only logs. If
-    /// a hash is stored, it loads from Unity's cache. If there is no hash, it fetches the manifest
-    /// and downloads, but only on a user request while online. With no hash and no user request it
-    /// does nothing.
+    /// a hash is stored and that version is cached, it loads from Unity's cache. Otherwise it
+    /// fetches the manifest and downloads, but only on a user request while online; without a
+    /// user request it does nothing, and a user request while offline only clears the flag.
     /// </summary>
     IEnumerator CacheOrDownloadAssetBundleCall(string assetName)
     {
@@ -236,7 +238,7 @@ public class VideoAssetBundleManager : Singleton<VideoAssetBundleManager>
         string hashString = PlayerPrefs.GetString(assetName + "_hash", string.Empty);
         if (!dictDownloadedBundles.ContainsKey(assetName))
         {
-            if (hashString == null || hashString == string.Empty)
+            if (hashString == null || hashString == string.Empty || !Caching.IsVersionCached(assetName, Hash128.Parse(hashString)))
             {
                 if (IsCalledFromDownload)
                 {
@@ -245,8 +247,8 @@ public class VideoAssetBundleManager : Singleton<VideoAssetBundleManager>
 
                         yield return null;
 
-                        // A failed manifest request below ends the coroutine without raising
-                        // OnVideoBundleDownloadCompleted, and the flag is already cleared.
+                        // A failed manifest request below ends the coroutine with
+                        // OnVideoBundleDownloadCompleted raised as failed.
                         IsCalledFromDownload = false;
                         string manifestUrl = BundlePackURL + assetName + ".manifest";
                         UnityWebRequest request = UnityWebRequest.Get(manifestUrl);
@@ -256,6 +258,10 @@ public class VideoAssetBundleManager : Singleton<VideoAssetBundleManager>
                         {
                             request.Dispose();
                             request = null;
+                            if (OnVideoBundleDownloadCompleted != null)
+                            {
+                                OnVideoBundleDownloadCompleted(lstVideoBundleDataDetails.Find(f => f.BundleAssetName == assetName).Bundle_Id, false);
+                            }
                             yield break;
                         }
 
@@ -269,8 +275,10 @@ public class VideoAssetBundleManager : Singleton<VideoAssetBundleManager>
                             string downloadSizeRow = request.downloadHandler.text.ToString().Split("\n".ToCharArray())[10];
 
                             downloadSize = Int32.Parse(downloadSizeRow.Split(':')[1].Trim());
+                            request.Dispose();
 
-                            // An invalid hash only logs, with no event and no flag changes.
+                            // An invalid hash logs and raises the event as failed, with no flag
+                            // changes.
                             if (hash.isValid)
                             {
 
@@ -287,9 +295,11 @@ public class VideoAssetBundleManager : Singleton<VideoAssetBundleManager>
                                 // version, which the stored-hash path later checks with
                                 // Caching.IsVersionCached.
                                 request = UnityWebRequestAssetBundle.GetAssetBundle(fileName, hash);
-                                // Progress polling runs alongside the request, not after it.
-                                StartCoroutine(ShowProgress(request, assetName, downloadSize));
+                                // Progress polling runs alongside the request; the request is
+                                // read and disposed only once the polling has ended.
+                                Coroutine progress = StartCoroutine(ShowProgress(request, assetName, downloadSize));
                                 yield return request.SendWebRequest();
+                                yield return progress;
 
 
                                 isDownloadedAssetBundle = DownloadAssetBundle(assetName, request, hash);
@@ -337,11 +347,24 @@ public class VideoAssetBundleManager : Singleton<VideoAssetBundleManager>
                             else
                             {
                                 Debug.LogError("TEST ELSE invalid hash");
+                                if (OnVideoBundleDownloadCompleted != null)
+                                {
+                                    OnVideoBundleDownloadCompleted(lstVideoBundleDataDetails.Find(f => f.BundleAssetName == assetName).Bundle_Id, false);
+                                }
+                            }
+                        }
+                        else
+                        {
+                            request.Dispose();
+                            if (OnVideoBundleDownloadCompleted != null)
+                            {
+                                OnVideoBundleDownloadCompleted(lstVideoBundleDataDetails.Find(f => f.BundleAssetName == assetName).Bundle_Id, false);
                             }
                         }
                     }
                     else
                     {
+                        IsCalledFromDownload = false;
                         yield break;
                     }
                 }
@@ -358,11 +381,11 @@ public class VideoAssetBundleManager : Singleton<VideoAssetBundleManager>
                 // Load Asset BUndle when Download Completed
                 Hash128 cachedBundle = default(Hash128);
                 cachedBundle = Hash128.Parse(hashString);
-                // If this version is not in the cache, nothing is loaded and the entry stays not
-                // downloaded.
+                // The condition above sent an uncached version to the download path.
                 if (Caching.IsVersionCached(assetName, cachedBundle))
                 {
                     UnityWebRequest request = new UnityWebRequest();
+                    request.Dispose();
 
                     string fileName = BundlePackURL + assetName;
                     request = UnityWebRequestAssetBundle.GetAssetBundle(fileName, cachedBundle);
@@ -379,14 +402,15 @@ public class VideoAssetBundleManager : Singleton<VideoAssetBundleManager>
     }
 
     /// <summary>
-    /// On error returns false and stores nothing. Otherwise it saves the hash under
-    /// "&lt;name&gt;_hash" and adds the bundle if the name is new. It then disposes the request and
-    /// starts unloading unused assets.
+    /// On error disposes the request, returns false and stores nothing. Otherwise it saves the hash
+    /// under "&lt;name&gt;_hash" and adds the bundle if the name is new. It then disposes the
+    /// request and starts unloading unused assets.
     /// </summary>
     bool DownloadAssetBundle(string assetName, UnityWebRequest www, Hash128 hashString)
     {
         if (www.error != null)
         {
+            www.Dispose();
             return false;
         }
         else
@@ -408,7 +432,8 @@ public class VideoAssetBundleManager : Singleton<VideoAssetBundleManager>
     }
 
     /// <summary>
-    /// Updates downloadingProgress from the request's byte count every 0.1 s.
+    /// Updates downloadingProgress from the request's byte count every 0.1 s, and sets it to 100
+    /// when the request has ended without error.
     /// </summary>
     IEnumerator ShowProgress(UnityWebRequest www, string assetName, int _downloadSize)
     {
@@ -431,13 +456,16 @@ public class VideoAssetBundleManager : Singleton<VideoAssetBundleManager>
             }
             yield return waitfordelay;
             // The loop exits when the request is done or IsInternetAvailable reports no
-            // connection; progress is then set to 100.
+            // connection; progress is then set to 100 only if the request succeeded.
             if (!IsInternetAvailable())
             {
                 break;
             }
         }
-        downloadingProgress = 100f;
+        if (www.isDone && www.error == null)
+        {
+            downloadingProgress = 100f;
+        }
 
     }
 

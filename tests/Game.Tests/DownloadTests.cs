@@ -185,19 +185,29 @@ public class DownloadTests : GameTest
         Server.ThrottleBytesPerSecond = 2000;
         Restart(online: true);
         OpenDownloadsFromSettings();
-        Run("tap " + Packs + "Images/Images_Panel/Container_6", "wait 0.5");
+        Run("tap " + Packs + "Images/Images_Panel/Container_6", "wait 0.6", "tap " + Packs + "Images/Images_Panel/Container_7", "wait 0.6");
         Assert.True(Shows(Packs + "Images/Images_Panel/Container_6/Image_downloadBG"));
+        Assert.True(Shows("DownloadingRunning"));
         Application.internetReachability = NetworkReachability.NotReachable;
         Assert.True(WaitFor(() => Shows("NoInternetConnectionErrorPopup")));
+        Run("wait 0.5");
+        Assert.NotEqual("100%", TextOf("UICanvas/DownloadingRunning/txt_percentage"));
         Assert.False(Shows(Packs + "Images/Images_Panel/Container_6/Image_downloadBG"));
         Assert.Equal(string.Empty, PlayerPrefs.GetString("birds_pack_1_hash"));
-        Run("tap UICanvas/NoInternetConnectionErrorPopup/btnClose", "wait 1");
+        Run("tap UICanvas/NoInternetConnectionErrorPopup/btnClose", "wait 1", "tap UICanvas/DownloadingRunning/btnClose", "wait 1");
 
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Server.ThrottleBytesPerSecond = 0;
         DownloadPack("Images", 6);
         Assert.NotEqual(string.Empty, PlayerPrefs.GetString("birds_pack_1_hash"));
         Assert.False(Shows(Packs + "Images/Images_Panel/Container_6"));
+
+        Server.ThrottleBytesPerSecond = 2000;
+        Run("tap UICanvas/SelectCategoryForDownload/TabSelectionPanel/btn-Videos", "wait 0.6", "tap " + Packs + "Videos/Videos_Panel/Container_6", "wait 0.6");
+        Application.internetReachability = NetworkReachability.NotReachable;
+        Assert.True(WaitFor(() => Shows("NoInternetConnectionErrorPopup")));
+        Run("wait 0.5");
+        Assert.NotEqual(100f, VideoAssetBundleManager.Instance.downloadingProgress);
         AssertNoExceptions();
     }
 
@@ -210,14 +220,56 @@ public class DownloadTests : GameTest
         Run("tap UICanvas/SelectCategoryForDownload/TabSelectionPanel/btn-Videos", "wait 0.6", "tap " + Packs + "Videos/Videos_Panel/Container_6", "wait 0.6");
         Run("tap UICanvas/SelectCategoryForDownload/btnClose", "wait 0.6", "tap UICanvas/Setting_Panel/SelectionDetailsPanel/SettingScreen/Setting_Screen/btnDownload", "wait 0.6");
         Assert.False(Game.Find(Packs + "Videos/Videos_Panel/Container_6").GetComponent<Image>().raycastTarget);
+        Assert.True(WaitFor(() => IsPartway(TextOf(Packs + "Videos/Videos_Panel/Container_6/Image_downloadBG/Txt_Downloading"))));
+        Run("tap UICanvas/SelectCategoryForDownload/TabSelectionPanel/btn-Videos", "wait 0.6", "tap " + Packs + "Videos/Videos_Panel/Container_7", "wait 0.6");
+        Assert.True(Shows("DownloadingRunning"));
+        Run("tap UICanvas/DownloadingRunning/btnClose", "wait 0.6");
         Server.ThrottleBytesPerSecond = 0;
         Assert.True(WaitFor(() => Shows("DownloadCompletedPopup")));
         Assert.False(Shows(Packs + "Videos/Videos_Panel/Container_6"));
+        Assert.True(Shows(Packs + "Videos/Videos_Panel/Container_7/DownloadIcon"));
         AssertNoExceptions();
     }
 
     [Fact]
-    public void AManifestWithoutVersionABadHashOrAServerErrorEndsTheDownloadWithoutAPack()
+    public void PacksWhoseCachedCopiesWereClearedDownloadAgain()
+    {
+        Start();
+        OpenDownloadsFromSettings();
+        DownloadPack("Images", 6);
+        Run("tap UICanvas/SelectCategoryForDownload/TabSelectionPanel/btn-Videos", "wait 0.6");
+        DownloadPack("Videos", 6);
+        Directory.Delete(Path.Combine(DataDir, "UnityCache"), true);
+        PlayerPrefs.SetString("NextAssetBundleDownloadDate", DateTime.Now.AddSeconds(-1).ToString());
+        Restart(online: true);
+        OpenDownloadsFromSettings();
+        DownloadPack("Images", 6);
+        Run("tap UICanvas/SelectCategoryForDownload/TabSelectionPanel/btn-Videos", "wait 0.6");
+        DownloadPack("Videos", 6);
+        Assert.True(File.Exists(Path.Combine(DataDir, "UnityCache", "birds_pack_1", PlayerPrefs.GetString("birds_pack_1_hash"), "__data")));
+        Assert.True(File.Exists(Path.Combine(DataDir, "UnityCache", "tv_video_2", PlayerPrefs.GetString("tv_video_2_hash"), "__data")));
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void SelectAllReachesAPackThatFinishedWhileTheCategoriesWereOpen()
+    {
+        Server.ThrottleBytesPerSecond = 2000;
+        Start();
+        OpenDownloadsFromSettings();
+        Run("tap " + Packs + "Images/Images_Panel/Container_6", "wait 0.6");
+        Run("tap UICanvas/SelectCategoryForDownload/btnClose", "wait 1", "tap UICanvas/Setting_Panel/btnClose", "wait 1");
+        Run("tap UICanvas/MainScreen/GameplayModes/PictureMode", "wait 1");
+        Assert.False(Downloaded("Birds"));
+        Server.ThrottleBytesPerSecond = 0;
+        Assert.True(WaitFor(() => Downloaded("Birds")));
+        Run("tap UICanvas/Select Category/Panel/SelectAll", "wait 0.6");
+        Assert.True(Shows("Select Category/Panel/Categories/Birds/Toggle_false"));
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void AManifestWithoutVersionABadHashOrAServerErrorEndsTheDownloadAsFailedWithoutAPack()
     {
         string root = Path.Combine(DataDir, "server");
         Directory.CreateDirectory(Path.Combine(root, "photos"));
@@ -230,18 +282,16 @@ public class DownloadTests : GameTest
         Server.Start();
         Environment.SetEnvironmentVariable("GAME_REMOTE", Server.BaseUrl);
         Start();
-        foreach (int id in new[] { 5, 6, 7 })
+        OpenDownloadsFromSettings();
+        foreach (int id in new[] { 5, 6, 7, 8 })
         {
-            OpenDownloadsFromSettings();
             Run("tap " + Packs + "Images/Images_Panel/Container_" + id, "wait 3");
-            Assert.False(Shows("DownloadCompletedPopup") || Shows("NoInternetConnectionErrorPopup"));
-            Run("tap UICanvas/SelectCategoryForDownload/btnClose", "wait 1", "tap UICanvas/Setting_Panel/btnClose", "wait 1");
+            Assert.True(Shows("NoInternetConnectionErrorPopup"));
+            Assert.False(Shows("DownloadCompletedPopup"));
+            Assert.True(Shows(Packs + "Images/Images_Panel/Container_" + id + "/DownloadIcon"));
+            Run("tap UICanvas/NoInternetConnectionErrorPopup/btnClose", "wait 1");
         }
         Assert.Contains("Error: TEST ELSE invalid hash", LogSince(0));
-        OpenDownloadsFromSettings();
-        Run("tap " + Packs + "Images/Images_Panel/Container_8", "wait 3");
-        Assert.True(Shows("NoInternetConnectionErrorPopup"));
-        Assert.False(Shows("DownloadCompletedPopup"));
         foreach (string pack in new[] { "wild_animals_pack_1", "birds_pack_1", "sea_animals_pack_1", "toys_pack_1" })
         {
             Assert.Equal(string.Empty, PlayerPrefs.GetString(pack + "_hash"));
