@@ -50,12 +50,12 @@ public class PhotoAssetBundleManager : Singleton<PhotoAssetBundleManager>
     public List<PhotoDownloadAssetBundleDetails> lstPhotoBundleDataDetails = new List<PhotoDownloadAssetBundleDetails>();
     
     public static event Action<int, bool> OnPhotoBundleDownloadCompleted;
-    private int DefaultVideo = 4;
+    private int DefaultPhoto = 4;
 
     void OnEnable()
     {
         currentTapDownloadAssetBundleId = 0;
-        DefaultVideo = 4;
+        DefaultPhoto = 4;
         if (lstPhotoBundleDataDetails.Count > 0) return;
         lstPhotoBundleDataDetails.Add(new PhotoDownloadAssetBundleDetails(1, "Common Words", "Common Words", "Part1", false, true));
         lstPhotoBundleDataDetails.Add(new PhotoDownloadAssetBundleDetails(2, "Domestic Animals", "Domestic Animals", "Part1", false, true));
@@ -95,7 +95,7 @@ public class PhotoAssetBundleManager : Singleton<PhotoAssetBundleManager>
             string[] arrayDownloadBundle = PhotoBundleDownloadDataDetails.Split(',');
             for (int i = 0; i < arrayDownloadBundle.Length; i++)
             {
-                if (arrayDownloadBundle[i].Length > 0 && int.Parse(arrayDownloadBundle[i]) > DefaultVideo)
+                if (arrayDownloadBundle[i].Length > 0 && int.Parse(arrayDownloadBundle[i]) > DefaultPhoto)
                 {
                     int FindIndexAsset = lstPhotoBundleDataDetails.FindIndex(f => f.Bundle_Id == int.Parse(arrayDownloadBundle[i]));
                     string assetBundleName = lstPhotoBundleDataDetails[FindIndexAsset].BundleAssetName;
@@ -107,7 +107,7 @@ public class PhotoAssetBundleManager : Singleton<PhotoAssetBundleManager>
             }
             for (int i = 0; i < arrayDownloadBundle.Length; i++)
             {
-                if (arrayDownloadBundle[i].Length > 0 && int.Parse(arrayDownloadBundle[i]) > DefaultVideo)
+                if (arrayDownloadBundle[i].Length > 0 && int.Parse(arrayDownloadBundle[i]) > DefaultPhoto)
                 {
                     int FindIndexAsset = lstPhotoBundleDataDetails.FindIndex(f => f.Bundle_Id == int.Parse(arrayDownloadBundle[i]));
                     string assetBundleName = lstPhotoBundleDataDetails[FindIndexAsset].BundleAssetName;
@@ -328,10 +328,8 @@ public class PhotoAssetBundleManager : Singleton<PhotoAssetBundleManager>
                 Hash128 hashValue = Hash128.Parse(currentHash);
                 if (Caching.IsVersionCached(assetName, hashValue))
                 {
-                    UnityWebRequest unityCacheWWW = new UnityWebRequest();
-                    unityCacheWWW.Dispose();
                     string source = BundlePackURL + assetName;
-                    unityCacheWWW = UnityWebRequestAssetBundle.GetAssetBundle(source, hashValue);
+                    UnityWebRequest unityCacheWWW = UnityWebRequestAssetBundle.GetAssetBundle(source, hashValue);
 
                     yield return unityCacheWWW.SendWebRequest();
                     DownloadAssetBundle(assetName, unityCacheWWW, hashValue);
@@ -412,7 +410,7 @@ public class PhotoAssetBundleManager : Singleton<PhotoAssetBundleManager>
 
     bool IsInternetAvailable()
     {
-        return Application.internetReachability != NetworkReachability.NotReachable ? true : false;
+        return Application.internetReachability != NetworkReachability.NotReachable;
     }
 
     #endregion

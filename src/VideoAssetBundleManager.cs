@@ -185,7 +185,7 @@ public class VideoAssetBundleManager : Singleton<VideoAssetBundleManager>
                 }
                 else
                 {
-                    videoClip_Asset = (VideoClip)Resources.Load("VideoMode/" + lstVideoBundleDataDetails[i].BundleAssetName, typeof(VideoClip)) as VideoClip;
+                    videoClip_Asset = Resources.Load("VideoMode/" + lstVideoBundleDataDetails[i].BundleAssetName, typeof(VideoClip)) as VideoClip;
                 }
             }
         }
@@ -379,19 +379,15 @@ public class VideoAssetBundleManager : Singleton<VideoAssetBundleManager>
                 }
 
                 // Load Asset BUndle when Download Completed
-                Hash128 cachedBundle = default(Hash128);
-                cachedBundle = Hash128.Parse(hashString);
+                Hash128 cachedHash = Hash128.Parse(hashString);
                 // The condition above sent an uncached version to the download path.
-                if (Caching.IsVersionCached(assetName, cachedBundle))
+                if (Caching.IsVersionCached(assetName, cachedHash))
                 {
-                    UnityWebRequest request = new UnityWebRequest();
-                    request.Dispose();
-
                     string fileName = BundlePackURL + assetName;
-                    request = UnityWebRequestAssetBundle.GetAssetBundle(fileName, cachedBundle);
+                    UnityWebRequest request = UnityWebRequestAssetBundle.GetAssetBundle(fileName, cachedHash);
                     yield return request.SendWebRequest();
                     // The return value is ignored here; the dictionary entry is the only result.
-                    DownloadAssetBundle(assetName, request, cachedBundle);
+                    DownloadAssetBundle(assetName, request, cachedHash);
                 }
             }
         }
@@ -492,7 +488,7 @@ public class VideoAssetBundleManager : Singleton<VideoAssetBundleManager>
     {
 
         return Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork ||
-                   Application.internetReachability == NetworkReachability.ReachableViaCarrierDataNetwork ? true : false;
+                   Application.internetReachability == NetworkReachability.ReachableViaCarrierDataNetwork;
 
     }
 
