@@ -75,7 +75,7 @@ public class ObjectsCategoriesManager : Singleton<ObjectsCategoriesManager> {
 	/// SaveCategoryXML.
 	/// </summary>
 	private XDocument xdoc_categories;
-	bool isDeleteFile;
+	bool isLoadFromResource;
 
 	[HideInInspector]
 	public string SelectedCustomizeCategory;
@@ -86,7 +86,7 @@ public class ObjectsCategoriesManager : Singleton<ObjectsCategoriesManager> {
 
 	public void LoadXdocCategories(string currentChildName){
 		// Assume seeding is needed until a saved file parses.
-		isDeleteFile = true;
+		isLoadFromResource = true;
 		CategoriesXml_Name = currentChildName +"_" + "Categaries.xml";
 
 		// Clearing both lists first keeps the previous profile's data from mixing into this one.
@@ -97,13 +97,13 @@ public class ObjectsCategoriesManager : Singleton<ObjectsCategoriesManager> {
 		if (XMLParser.fileExists (CategoriesXml_Name, XMLParser.FileLocation.PersistantResource)) {
 			xdoc_categories = XMLParser.ParseXML (CategoriesXml_Name, XMLParser.FileLocation.PersistantResource, true);
 			if(xdoc_categories != null){	
-				isDeleteFile = false;
+				isLoadFromResource = false;
 				FetchXdocDetailsInClass ();
 			}
 		}
 
 		// Reached when the file is missing or ParseXML returned null.
-		if (isDeleteFile) {
+		if (isLoadFromResource) {
 			LoadCategoryXmlFromResource ();
 		}
 	}
@@ -351,19 +351,19 @@ public class ObjectsCategoriesManager : Singleton<ObjectsCategoriesManager> {
 			Categories objCategory = new Categories ();
 			objCategory.Categorynametag = xCategory.Attribute ("Name").Value;
 			objCategory.Categoryname = GetCategoryNameFromId (xCategory.Attribute ("Name").Value);
-			objCategory.IsCategoryEnable = xCategory.Attribute ("isOn").Value == "true" ? true : false;
+			objCategory.IsCategoryEnable = xCategory.Attribute ("isOn").Value == "true";
 			objCategory.VersionName = xCategory.Attribute ("VersionName").Value;
 			objCategory.isDownloadedFromAssetBundle = isAssetDownloadSuccessfully (objCategory.Categoryname, objCategory.VersionName);
 			foreach (XElement xSubCategories in xCategory.Descendants("SubCategory")) {
 				SubCategories objSubCategories = new SubCategories ();
 				objSubCategories.SubCategorynametag = xSubCategories.Attribute ("Name").Value;
 				objSubCategories.SubCategoryname = GetSubCategoryNameFromId (xSubCategories.Attribute ("Name").Value);
-				objSubCategories.IsSubCategoryEnable = xSubCategories.Attribute ("isOn").Value == "true" ? true : false;
+				objSubCategories.IsSubCategoryEnable = xSubCategories.Attribute ("isOn").Value == "true";
 
 				foreach (XElement xItem in xSubCategories.Descendants("Element")) {
 					Items objItem = new Items ();
 					objItem.ObjectName = xItem.Attribute ("Name").Value;
-					objItem.IsObjectEnable = xItem.Attribute ("IsObjectShow").Value == "true" ? true : false;
+					objItem.IsObjectEnable = xItem.Attribute ("IsObjectShow").Value == "true";
 
 					if (objSubCategories.ListOfItemList.Count == 0 || !objSubCategories.ListOfItemList.Contains (objItem)) {
 						objSubCategories.ListOfItemList.Add (objItem);
@@ -517,7 +517,7 @@ public class ObjectsCategoriesManager : Singleton<ObjectsCategoriesManager> {
 		// The first loaded category is always left on; its name is kept to spare it in the XML
 		// pass below.
 		ListOfCategories [0].IsCategoryEnable = true;
-		string animalName = ListOfCategories [0].Categoryname;
+		string firstCategoryName = ListOfCategories [0].Categoryname;
 
 		// Every listed name but the first loaded category is switched off in memory, as in the XML
 		// pass below; each name must match a loaded category.
@@ -536,7 +536,7 @@ public class ObjectsCategoriesManager : Singleton<ObjectsCategoriesManager> {
 			{
 				// Listed categories are turned off in the XML, except the one that is first in
 				// ListOfCategories.
-				if (GetCategoryNameFromId (xCategory.Attribute ("Name").Value) == animalName)
+				if (GetCategoryNameFromId (xCategory.Attribute ("Name").Value) == firstCategoryName)
 					xCategory.Attribute ("isOn").SetValue (true);
 				else
 					xCategory.Attribute ("isOn").SetValue (false);
