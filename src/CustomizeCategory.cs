@@ -22,7 +22,7 @@ public class CustomizeCategory : MonoBehaviour
 
     void Start()
     {
-        int lstPhotoBundleDataDetails = Singleton<PhotoAssetBundleManager>.Instance.lstPhotoBundleDataDetails.Count;
+        int photoBundleCount = Singleton<PhotoAssetBundleManager>.Instance.lstPhotoBundleDataDetails.Count;
        
         if(PlayerPrefs.GetInt("isNotesForRecetDownload", 0) == 1)
         {
@@ -32,7 +32,7 @@ public class CustomizeCategory : MonoBehaviour
         }
 
         int btnCount = lstCategoryButton.Count;
-        for (int i = 0; i < lstPhotoBundleDataDetails; i++)
+        for (int i = 0; i < photoBundleCount; i++)
         {
             if (Singleton<PhotoAssetBundleManager>.Instance.lstPhotoBundleDataDetails[i].isBundleDownloaded == true)
             {

@@ -157,23 +157,23 @@ public class SelectCategory : MonoBehaviour
 
 						lstCategoryButton [j].button.transform.Find ("Download").gameObject.SetActive (false);
 
-						GameObject gameOnVar = lstCategoryButton [j].button.transform.Find ("Toogle_true").gameObject;
-						GameObject gameOffVar = lstCategoryButton [j].button.transform.Find ("Toggle_false").gameObject;
+						GameObject gameOn = lstCategoryButton [j].button.transform.Find ("Toogle_true").gameObject;
+						GameObject gameOff = lstCategoryButton [j].button.transform.Find ("Toggle_false").gameObject;
 
 						if (Singleton<ObjectsCategoriesManager>.Instance.ListOfCategories [i].IsCategoryEnable) {
 
 							CurrentSelectedBtn++;
 
-							gameOnVar.SetActive (true);
-							gameOffVar.SetActive (false);
+							gameOn.SetActive (true);
+							gameOff.SetActive (false);
 						}
 						else 
 						{
 
 							isAllCategorEnable = false;
 
-							gameOnVar.SetActive (false);
-							gameOffVar.SetActive (true);
+							gameOn.SetActive (false);
+							gameOff.SetActive (true);
 
 						}
 
@@ -256,7 +256,7 @@ public class SelectCategory : MonoBehaviour
 				
 					int CategoryIdFromDownload = CategoryName.GetComponent <CurrentDownloadCategoryDetails> ().currentId;
 
-					int indexAtBundleData = Singleton<PhotoAssetBundleManager>.Instance.lstPhotoBundleDataDetails.FindIndex (delegate(global::PhotoDownloadAssetBundleDetails f) {
+					int indexAtBundleData = Singleton<PhotoAssetBundleManager>.Instance.lstPhotoBundleDataDetails.FindIndex (delegate(PhotoDownloadAssetBundleDetails f) {
 						return f.Bundle_Id == CategoryIdFromDownload;
 					});
 
@@ -344,7 +344,7 @@ public class SelectCategory : MonoBehaviour
 	{
 		if (InputController.canInput) {
 
-			int indexAtBundleData = Singleton<PhotoAssetBundleManager>.Instance.lstPhotoBundleDataDetails.FindIndex(delegate(global::PhotoDownloadAssetBundleDetails f)
+			int indexAtBundleData = Singleton<PhotoAssetBundleManager>.Instance.lstPhotoBundleDataDetails.FindIndex(delegate(PhotoDownloadAssetBundleDetails f)
 				{
 					return f.Bundle_Id == CategoryIdFromDownload;
 				});
