@@ -118,9 +118,9 @@ public class Customize_SubCategory_Download : MonoBehaviour
 
     private void OpenCloseTabSelectionDetails(string thisGameObjectName, bool isOpen)
     {
-        GameObject gameObject = TabSelectionPanel.Find(thisGameObjectName).gameObject;
-        gameObject.transform.Find("Selectbtn").gameObject.SetActive(isOpen);
-        gameObject.transform.Find("Txt-Deselect").gameObject.SetActive(!isOpen);
+        GameObject tabButton = TabSelectionPanel.Find(thisGameObjectName).gameObject;
+        tabButton.transform.Find("Selectbtn").gameObject.SetActive(isOpen);
+        tabButton.transform.Find("Txt-Deselect").gameObject.SetActive(!isOpen);
 
         SelectionDetailsPanel.Find(thisGameObjectName).GetComponent<Canvas>().enabled = isOpen;
     }

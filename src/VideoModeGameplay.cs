@@ -118,7 +118,7 @@ public class VideoModeGameplay : MonoBehaviour
         // Plays whatever StartAnimationForChangeVideo last preloaded, labelled with the name
         // LoadData just set.
         PlayVideo();
-        yield return new UnityEngine.WaitForSeconds(1f);
+        yield return new WaitForSeconds(1f);
         PictureModeRepeatationManager.Instance.onNextButtonStartSpineAnimation();
         Animation_Mask.SetActive(false);
     }

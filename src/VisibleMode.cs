@@ -21,7 +21,7 @@ public class VisibleMode : MonoBehaviour
         foreach (Transform item in mainContainer.transform)
         {
             Toggle tempToggle = item.GetComponent<Toggle>();
-            bool isOn = Singleton<MultiUserController>.Instance.GetCurrentChildValueInt("is" + item.name) == 0 ? true : false;
+            bool isOn = Singleton<MultiUserController>.Instance.GetCurrentChildValueInt("is" + item.name) == 0;
             isSelcted = isOn;
             tempToggle.isOn = isOn;
 
