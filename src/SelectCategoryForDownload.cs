@@ -166,20 +166,20 @@ public class SelectCategoryForDownload : MonoBehaviour {
     private void setImageAndVideoBundle()
     {
 
-        List<PhotoDownloadAssetBundleDetails> lstBundleDataLocalImages = Singleton<PhotoAssetBundleManager>.Instance.lstPhotoBundleDataDetails.FindAll(f => !f.isBundleDownloaded).ToList();
+        List<PhotoDownloadAssetBundleDetails> lstBundleDataLocal = Singleton<PhotoAssetBundleManager>.Instance.lstPhotoBundleDataDetails.FindAll(f => !f.isBundleDownloaded).ToList();
  
-        if (lstBundleDataLocalImages.Count > 0)
+        if (lstBundleDataLocal.Count > 0)
         {
 
             Transform Images_Panel = SelectionDetailsPanel.transform.Find("Images/Images_Panel");
 
-            for (int i = 0; i < lstBundleDataLocalImages.Count; i++)
+            for (int i = 0; i < lstBundleDataLocal.Count; i++)
             {
-                Transform mainContainerTransform = Images_Panel.Find("Container_" + lstBundleDataLocalImages[i].Bundle_Id).transform;
+                Transform mainContainerTransform = Images_Panel.Find("Container_" + lstBundleDataLocal[i].Bundle_Id).transform;
 
                 mainContainerTransform.gameObject.SetActive(true);
 
-                if (lstBundleDataLocalImages[i].isStartBundleDownload)
+                if (lstBundleDataLocal[i].isStartBundleDownload)
                 {
                     isDownloadPhotoBundle = true;
                     
@@ -200,25 +200,25 @@ public class SelectCategoryForDownload : MonoBehaviour {
             SelectionDetailsPanel.transform.Find("Images/NoImages_Panel").gameObject.SetActive(true);
         }
 
-        lstBundleDataLocalImages.Clear();
-        lstBundleDataLocalImages = Singleton<VideoAssetBundleManager>.Instance.lstVideoBundleDataDetails.FindAll(f => !f.isBundleDownloaded).ToList();
+        lstBundleDataLocal.Clear();
+        lstBundleDataLocal = Singleton<VideoAssetBundleManager>.Instance.lstVideoBundleDataDetails.FindAll(f => !f.isBundleDownloaded).ToList();
 
-        if (lstBundleDataLocalImages.Count > 0)
+        if (lstBundleDataLocal.Count > 0)
         {
 
             Transform Videos_Panel = SelectionDetailsPanel.transform.Find("Videos/Videos_Panel");
 
-            for (int i = 0; i < lstBundleDataLocalImages.Count; i++)
+            for (int i = 0; i < lstBundleDataLocal.Count; i++)
             { 
-                Videos_Panel.Find("Container_" + lstBundleDataLocalImages[i].Bundle_Id).gameObject.SetActive(true);
+                Videos_Panel.Find("Container_" + lstBundleDataLocal[i].Bundle_Id).gameObject.SetActive(true);
 
-                if (lstBundleDataLocalImages[i].isStartBundleDownload)
+                if (lstBundleDataLocal[i].isStartBundleDownload)
                 {
                     isDownloadVideoBundle = true;
-                    Videos_Panel.Find("Container_" + lstBundleDataLocalImages[i].Bundle_Id).GetComponent<Image>().raycastTarget = false;
-                    Videos_Panel.Find("Container_" + lstBundleDataLocalImages[i].Bundle_Id + "/Image_downloadBG").gameObject.SetActive(true);
-                    Videos_Panel.Find("Container_" + lstBundleDataLocalImages[i].Bundle_Id + "/DownloadIcon").gameObject.SetActive(false);
-                    VideoBundlePercentageText = Videos_Panel.Find("Container_" + lstBundleDataLocalImages[i].Bundle_Id + "/Image_downloadBG/Txt_Downloading").GetComponent<Text>();
+                    Videos_Panel.Find("Container_" + lstBundleDataLocal[i].Bundle_Id).GetComponent<Image>().raycastTarget = false;
+                    Videos_Panel.Find("Container_" + lstBundleDataLocal[i].Bundle_Id + "/Image_downloadBG").gameObject.SetActive(true);
+                    Videos_Panel.Find("Container_" + lstBundleDataLocal[i].Bundle_Id + "/DownloadIcon").gameObject.SetActive(false);
+                    VideoBundlePercentageText = Videos_Panel.Find("Container_" + lstBundleDataLocal[i].Bundle_Id + "/Image_downloadBG/Txt_Downloading").GetComponent<Text>();
                     InvokeRepeating("DisplayDownloadingProgressTextForVideoBundle", 0, 0.25f);
                 }
             }
