@@ -54,13 +54,13 @@ public class MultiUserController : Singleton<MultiUserController>
 
 	private void CheckForUpdateXMLFileOrNot()
 	{
-		int @int = PlayerPrefs.GetInt("LastVersionForUpdateXML", 0);
-		if (@int == 0)
+		int lastVersion = PlayerPrefs.GetInt("LastVersionForUpdateXML", 0);
+		if (lastVersion == 0)
 		{
 			onCurrentChildUpdateData("isPhoneMode", "0");
 			onOtherChildUpdateData("isPhoneMode", "0");
 		}
-		if (CurrentVersionForUpdateXML > @int)
+		if (CurrentVersionForUpdateXML > lastVersion)
 		{
 			PlayerPrefs.SetInt("IsRateUsHandShow", 0);
 		}
@@ -69,14 +69,14 @@ public class MultiUserController : Singleton<MultiUserController>
 
 	private void VersionViseDeleteSomeFiles()
 	{
-		int @int = PlayerPrefs.GetInt("LastVersionForUpdateXML", 0);
-		if (@int <= 1)
+		int lastVersion = PlayerPrefs.GetInt("LastVersionForUpdateXML", 0);
+		if (lastVersion <= 1)
 		{
 			Debug.Log("Current Version :: 1");
-			string text = PlayerPrefs.GetString("PhotoBundleDownloadDataDetails", "1,2,3");
-			if (text.Trim().Length > 0)
+			string downloadDetails = PlayerPrefs.GetString("PhotoBundleDownloadDataDetails", "1,2,3");
+			if (downloadDetails.Trim().Length > 0)
 			{
-				string[] source = text.Split(',');
+				string[] source = downloadDetails.Split(',');
 				if (source.Count() > 3)
 				{
 					PlayerPrefs.SetInt("isNotesForRecetDownload", 1);
@@ -108,16 +108,16 @@ public class MultiUserController : Singleton<MultiUserController>
 
 	private void ParseDataFiles()
 	{
-		bool flag = true;
+		bool isFileMissing = true;
 		if (XMLParser.fileExists(allUserData_XML_Name, XMLParser.FileLocation.PersistantResource))
 		{
 			xdoc_allUserData = XMLParser.ParseXML(allUserData_XML_Name, XMLParser.FileLocation.PersistantResource);
 			if (xdoc_allUserData != null)
 			{
-				flag = false;
+				isFileMissing = false;
 			}
 		}
-		if (flag)
+		if (isFileMissing)
 		{
 			xdoc_allUserData = XMLParser.ParseXML("DataFiles/UserData", XMLParser.FileLocation.ApplicationResource);
 			XMLParser.SaveXML(xdoc_allUserData, allUserData_XML_Name);
@@ -125,17 +125,17 @@ public class MultiUserController : Singleton<MultiUserController>
 			xdoc_allUserData = XMLParser.ParseXML(allUserData_XML_Name, XMLParser.FileLocation.PersistantResource);
 			OnAddNewUser(DefaultChildName, true);
 		}
-		flag = true;
+		isFileMissing = true;
 		if (XMLParser.fileExists(currentUser_XML_Name, XMLParser.FileLocation.PersistantResource))
 		{
 			xdoc_currentUser = XMLParser.ParseXML(currentUser_XML_Name, XMLParser.FileLocation.PersistantResource);
 			if (xdoc_currentUser != null)
 			{
-				flag = false;
+				isFileMissing = false;
 			}
 		}
 		VersionViseDeleteSomeFiles();
-		if (flag)
+		if (isFileMissing)
 		{
 			SetCurrentActiveChild(DefaultChildName);
 		}
@@ -153,16 +153,16 @@ public class MultiUserController : Singleton<MultiUserController>
 	private XDocument createIfChildFileNotAvaiable()
 	{
 		XDocument xDocument = null;
-		bool flag = true;
+		bool isFileMissing = true;
 		if (XMLParser.fileExists(CurrentActiveChildName + ".xml", XMLParser.FileLocation.PersistantResource))
 		{
 			xDocument = XMLParser.ParseXML(currentUser_XML_Name, XMLParser.FileLocation.PersistantResource);
 			if (xDocument != null)
 			{
-				flag = false;
+				isFileMissing = false;
 			}
 		}
-		if (flag)
+		if (isFileMissing)
 		{
 			xDocument = XMLParser.ParseXML("DataFiles/DefaultChildUser", XMLParser.FileLocation.ApplicationResource);
 			XMLParser.SaveXML(xDocument, currentUser_XML_Name);
@@ -176,10 +176,9 @@ public class MultiUserController : Singleton<MultiUserController>
 	{
 		IEnumerable<XElement> source = from d in xdoc_allUserData.Descendants("StudentName")
 			select d;
-		XElement[] array = source.ToArray();
+		XElement[] students = source.ToArray();
 		List<string> list = new List<string>();
-		XElement[] array2 = array;
-		foreach (XElement xElement in array2)
+		foreach (XElement xElement in students)
 		{
 			list.Add(xElement.Attribute("Name").Value);
 		}
@@ -295,8 +294,8 @@ public class MultiUserController : Singleton<MultiUserController>
 		if (xdoc_currentUser.Root.Element("Prefference").Element(NameData) == null)
 		{
 			XElement xElement = new XElement(NameData);
-			XAttribute content = new XAttribute("Value", NameValue);
-			xElement.Add(content);
+			XAttribute valueAttribute = new XAttribute("Value", NameValue);
+			xElement.Add(valueAttribute);
 			xdoc_currentUser.Root.Element("Prefference").Add(xElement);
 			if (isSaveFile)
 			{
@@ -312,15 +311,15 @@ public class MultiUserController : Singleton<MultiUserController>
 		list.Remove(CurrentActiveChildName);
 		for (int i = 0; i < list.Count; i++)
 		{
-			string text = list[i] + ".xml";
-			XDocument xDocument = XMLParser.ParseXML(text, XMLParser.FileLocation.PersistantResource);
+			string fileName = list[i] + ".xml";
+			XDocument xDocument = XMLParser.ParseXML(fileName, XMLParser.FileLocation.PersistantResource);
 			if (xDocument != null)
 			{
 				XElement xElement = new XElement(NameData);
-				XAttribute content = new XAttribute("Value", NameValue);
-				xElement.Add(content);
+				XAttribute valueAttribute = new XAttribute("Value", NameValue);
+				xElement.Add(valueAttribute);
 				xDocument.Root.Element("Prefference").Add(xElement);
-				XMLParser.SaveXML(xDocument, text);
+				XMLParser.SaveXML(xDocument, fileName);
 			}
 		}
 	}
@@ -334,10 +333,10 @@ public class MultiUserController : Singleton<MultiUserController>
 	{
 		XElement root = xdoc_allUserData.Root;
 		XElement xElement = new XElement("StudentName");
-		XAttribute content = new XAttribute("Name", StudentName);
-		XAttribute content2 = new XAttribute("IsActive", IsCurrentActive);
-		xElement.Add(content);
-		xElement.Add(content2);
+		XAttribute nameAttribute = new XAttribute("Name", StudentName);
+		XAttribute isActiveAttribute = new XAttribute("IsActive", IsCurrentActive);
+		xElement.Add(nameAttribute);
+		xElement.Add(isActiveAttribute);
 		root.Add(xElement);
 		if (IsCurrentActive)
 		{
@@ -350,9 +349,8 @@ public class MultiUserController : Singleton<MultiUserController>
 	{
 		IEnumerable<XElement> source = from d in xdoc_allUserData.Descendants("StudentName")
 			select d;
-		XElement[] array = source.ToArray();
-		XElement[] array2 = array;
-		foreach (XElement xElement in array2)
+		XElement[] students = source.ToArray();
+		foreach (XElement xElement in students)
 		{
 			xElement.Attribute("IsActive").SetValue("false");
 			if (xElement.Attribute("Name").Value == CurrentActiveChildName)
@@ -368,9 +366,8 @@ public class MultiUserController : Singleton<MultiUserController>
 		bool result = false;
 		IEnumerable<XElement> source = from data in xdoc_allUserData.Descendants("StudentName")
 			select data;
-		XElement[] array = source.ToArray();
-		XElement[] array2 = array;
-		foreach (XElement xElement in array2)
+		XElement[] students = source.ToArray();
+		foreach (XElement xElement in students)
 		{
 			if (xElement.Attribute("Name").Value.ToLower() == StudentName.ToLower())
 			{
@@ -387,9 +384,8 @@ public class MultiUserController : Singleton<MultiUserController>
 		File.Delete(Application.persistentDataPath + "/" + StudentName + "_Categaries.xml");
 		IEnumerable<XElement> source = from d in xdoc_allUserData.Descendants("StudentName")
 			select d;
-		XElement[] array = source.ToArray();
-		XElement[] array2 = array;
-		foreach (XElement xElement in array2)
+		XElement[] students = source.ToArray();
+		foreach (XElement xElement in students)
 		{
 			if (xElement.Attribute("Name").Value == StudentName)
 			{
