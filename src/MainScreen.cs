@@ -152,14 +152,14 @@ public class MainScreen : MonoBehaviour
         MoreAppButton.SetActive(Singleton<MultiUserController>.Instance.GetCurrentChildValueInt("isMoreApps") == 0 ? true : false);
 
         Transform gamePlayModes = transform.Find("GameplayModes");
-        bool isHidden = false;
+        bool isVisible = false;
         int visibleModeCount = 0;
 
         foreach (Transform gameMode in gamePlayModes)
         {
-            isHidden = Singleton<MultiUserController>.Instance.GetCurrentChildValueInt("is" + gameMode.name) == 0 ? true : false;
-            gameMode.gameObject.SetActive(isHidden);
-            if (isHidden)
+            isVisible = Singleton<MultiUserController>.Instance.GetCurrentChildValueInt("is" + gameMode.name) == 0 ? true : false;
+            gameMode.gameObject.SetActive(isVisible);
+            if (isVisible)
             {
                 visibleModeCount++;
             }
@@ -211,8 +211,8 @@ public class MainScreen : MonoBehaviour
 
     private void onMoreAppData()
     {
-        bool isHidden = Singleton<MultiUserController>.Instance.GetCurrentChildValueInt("isMoreApps") == 0 ? true : false;
-        MoreAppButton.SetActive(isHidden);
+        bool isVisible = Singleton<MultiUserController>.Instance.GetCurrentChildValueInt("isMoreApps") == 0 ? true : false;
+        MoreAppButton.SetActive(isVisible);
 
         SetBadgeAnimation();
     }
@@ -448,12 +448,12 @@ public class MainScreen : MonoBehaviour
         {
             WhyItsFreeBadge.SetActive(false);
         }
-        int x = PlayerPrefs.GetInt("BadgeForMoreAppChild", 1);
-        int y = PlayerPrefs.GetInt("BadgeForMoreAppParent", 1);
+        int childBadge = PlayerPrefs.GetInt("BadgeForMoreAppChild", 1);
+        int parentBadge = PlayerPrefs.GetInt("BadgeForMoreAppParent", 1);
 
-        if (x + y > 0)
+        if (childBadge + parentBadge > 0)
         {
-            MoreAppBadge.transform.Find("Text").GetComponent<Text>().text = (x + y).ToString();
+            MoreAppBadge.transform.Find("Text").GetComponent<Text>().text = (childBadge + parentBadge).ToString();
         }
         else
         {
