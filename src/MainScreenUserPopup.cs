@@ -20,7 +20,7 @@ public class MainScreenUserPopup : MonoBehaviour
 
 	private void OnEnable()
 	{
-		Img_BlackBG = base.transform.Find("Img-BlackBG").gameObject;
+		Img_BlackBG = transform.Find("Img-BlackBG").gameObject;
 		MultiUserController.onCurrentChildChange += onCurrentChildChange;
 	}
 
@@ -65,9 +65,9 @@ public class MainScreenUserPopup : MonoBehaviour
 				DropDownBtn.value = 0;
 				PlayerPrefs.SetString("SelectChildName", DropDownBtn.options[userIndex].text);
 				PlayerPrefs.Save();
-				GameObject gameObject = Singleton<StackManager>.Instance.SpawnUIScreen("ParentSectionPopUp", false, true);
+				GameObject popup = Singleton<StackManager>.Instance.SpawnUIScreen("ParentSectionPopUp", false, true);
 				Singleton<GameUIController>.Instance.NextOpen_ParentShareScreen = GameUIController.NEXTOPEN_PARENTSHARESCREEN.otherScreen;
-				gameObject.GetComponent<ParentSectionScript>().isChildChange = true;
+				popup.GetComponent<ParentSectionScript>().isChildChange = true;
 			}
 			CloseDropDown();
 		}
@@ -90,7 +90,7 @@ public class MainScreenUserPopup : MonoBehaviour
 		{
 			Img_BlackBG.SetActive(true);
 			Singleton<AudioManager>.Instance.PlayButtonClickSound();
-			base.transform.Find("Blocker").GetComponent<Canvas>().enabled = false;
+			transform.Find("Blocker").GetComponent<Canvas>().enabled = false;
 		}
 		else if (Img_BlackBG.activeSelf && InputController.canInput)
 		{
