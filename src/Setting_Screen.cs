@@ -102,10 +102,10 @@ public class Setting_Screen : MonoBehaviour {
 
 
     void CountLaunchOfSettingscreen() {
-        int num = PlayerPrefs.GetInt("LaunchCount", 0);
-        num++;
-        PlayerPrefs.SetInt("LaunchCount", num);
-        if (num == 2 || num == 5 || num == 8 || num % 12 == 0)
+        int launchCount = PlayerPrefs.GetInt("LaunchCount", 0);
+        launchCount++;
+        PlayerPrefs.SetInt("LaunchCount", launchCount);
+        if (launchCount == 2 || launchCount == 5 || launchCount == 8 || launchCount % 12 == 0)
             Invoke("shareKidsEducationPopup", 0.8f);
     }
 
