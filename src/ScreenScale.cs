@@ -36,8 +36,8 @@ public class ScreenScale : MonoBehaviour
             case ScreenType.Tall:
                 // Tall screens scale only X and Y by AspectRatio / 1.6 and keep Z at 1, so an
                 // AspectRatio of 0.8 gives (0.5, 0.5, 1).
-                float b = ResolutionDetector.Instance.AspectRatio / 1.6f;
-                transform.localScale = new Vector3(b, b, 1);
+                float scale = ResolutionDetector.Instance.AspectRatio / 1.6f;
+                transform.localScale = new Vector3(scale, scale, 1);
                 break;
             case ScreenType.Wide:
                 transform.localScale = wideScreenScale;
