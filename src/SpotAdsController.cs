@@ -83,10 +83,7 @@ public class SpotAdsController : Singleton<SpotAdsController>
     /// </summary>
     public bool isApplicationInstall(string ApplicationName)
     {
-        bool isApplicationInstall = false;
-        isApplicationInstall = lstSpotAdsDisplay.Find(f => f.ApplicationName == ApplicationName).isApplicationInstall;
-
-        return isApplicationInstall;
+        return lstSpotAdsDisplay.Find(f => f.ApplicationName == ApplicationName).isApplicationInstall;
     }
 
     void onPlayButton(string PackageName)
