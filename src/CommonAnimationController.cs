@@ -7,7 +7,7 @@ public class CommonAnimationController : Singleton<CommonAnimationController>
     // Use this for initialization
     void Start()
     {
-        DG.Tweening.DOTween.Init();
+        DOTween.Init();
     }
     #region Object_Shake_Move_Rotate_Animation
     public void Object_Shake_Move_Rotate_Animation(Transform thisTransform)
