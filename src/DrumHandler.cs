@@ -61,7 +61,7 @@ public class DrumHandler : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
     void SpawnParticle()
     {
-        ParticleObj = Instantiate(Ring_particleObj, transform.position, transform.rotation, transform) as Transform;
+        ParticleObj = Instantiate(Ring_particleObj, transform.position, transform.rotation, transform);
         ParticleObj.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(0, 15, -1);
     }
 

@@ -30,7 +30,7 @@ public class LionPianoModeSpineController : MonoBehaviour
     void Start()
     {
         LionRectTransform = this.GetComponent<RectTransform>();
-        LionSpineSkeletonGraphics.state.Complete += new Spine.AnimationState.TrackEntryDelegate(LionSpineSkeletonCompleteState);
+        LionSpineSkeletonGraphics.state.Complete += LionSpineSkeletonCompleteState;
 
         Invoke("LionEntryOnStart", 2f);
     }
@@ -59,7 +59,7 @@ public class LionPianoModeSpineController : MonoBehaviour
 
     void OnDestroy()
     {
-        LionSpineSkeletonGraphics.state.Complete -= new Spine.AnimationState.TrackEntryDelegate(LionSpineSkeletonCompleteState);
+        LionSpineSkeletonGraphics.state.Complete -= LionSpineSkeletonCompleteState;
     }
 
     void LionSpineSkeletonCompleteState(Spine.TrackEntry trackEntry)
