@@ -87,9 +87,9 @@ public class Gameplay_NewPianoMode : MonoBehaviour
         }
     }
 
-    public void PlayClipAudio(AudioClip clip, float dealy = 0f)
+    public void PlayClipAudio(AudioClip clip, float delay = 0f)
     {
-        StartCoroutine(PlayClip(clip, dealy));
+        StartCoroutine(PlayClip(clip, delay));
     }
 
     IEnumerator PlayClip(AudioClip clip, float delay = 0f)

@@ -220,7 +220,7 @@ public class LionPianoModeSpineController : MonoBehaviour
                 DanceLoopCount = 0;
                 EvenCount = 0;
 
-                StartCoroutine(SetLionAtIdlePoistion());
+                StartCoroutine(SetLionAtIdlePosition());
             }
             return;
         }
@@ -321,7 +321,7 @@ public class LionPianoModeSpineController : MonoBehaviour
     }
 
 
-    IEnumerator SetLionAtIdlePoistion()
+    IEnumerator SetLionAtIdlePosition()
     {
 
         LionSpineSkeletonGraphics.state.ClearTracks();

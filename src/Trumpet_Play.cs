@@ -30,7 +30,7 @@ public class Trumpet_Play : MonoBehaviour
         TrumpetBtnHandler.OnNotesClick += OnNotesClicked;
     }
 
-    void OnNotesClicked(int SoudnNum)
+    void OnNotesClicked(int SoundNum)
     {
         TrumpetBody.DOScaleX(0.997f, timeForAnim);
         Front_base.DOScale(new Vector2(1.01f, 1.04f), timeForAnim);
@@ -43,7 +43,7 @@ public class Trumpet_Play : MonoBehaviour
 
         StartCoroutine(NotesParticleSpawer());
 
-        ClipToBePlayed = Trumpet_Sound[SoudnNum];
+        ClipToBePlayed = Trumpet_Sound[SoundNum];
         StartCoroutine(PlayTrumpetSound());
     }
 
