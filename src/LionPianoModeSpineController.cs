@@ -30,7 +30,7 @@ public class LionPianoModeSpineController : MonoBehaviour
     void Start()
     {
         LionRectTransform = this.GetComponent<RectTransform>();
-        LionSpineSkeletonGraphics.state.Complete += new Spine.AnimationState.TrackEntryDelegate(LionSpineSkeletonCompleteState);
+        LionSpineSkeletonGraphics.state.Complete += LionSpineSkeletonCompleteState;
 
         Invoke("LionEntryOnStart", 2f);
     }
@@ -59,7 +59,7 @@ public class LionPianoModeSpineController : MonoBehaviour
 
     void OnDestroy()
     {
-        LionSpineSkeletonGraphics.state.Complete -= new Spine.AnimationState.TrackEntryDelegate(LionSpineSkeletonCompleteState);
+        LionSpineSkeletonGraphics.state.Complete -= LionSpineSkeletonCompleteState;
     }
 
     void LionSpineSkeletonCompleteState(Spine.TrackEntry trackEntry)
@@ -220,7 +220,7 @@ public class LionPianoModeSpineController : MonoBehaviour
                 DanceLoopCount = 0;
                 EvenCount = 0;
 
-                StartCoroutine(SetLionAtIdlePoistion());
+                StartCoroutine(SetLionAtIdlePosition());
             }
             return;
         }
@@ -321,7 +321,7 @@ public class LionPianoModeSpineController : MonoBehaviour
     }
 
 
-    IEnumerator SetLionAtIdlePoistion()
+    IEnumerator SetLionAtIdlePosition()
     {
 
         LionSpineSkeletonGraphics.state.ClearTracks();
