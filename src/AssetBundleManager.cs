@@ -138,18 +138,18 @@ public class AssetBundleManager : MonoBehaviour
     {
         // Hash stored by DownloadAssetBundle after the last successful load of this bundle; absent
         // if it never succeeded.
-        string lastHashName = PlayerPrefs.GetString(assetName + "_hash", string.Empty);
+        string savedHash = PlayerPrefs.GetString(assetName + "_hash", string.Empty);
 
         if (!dictDownloadedBundles.ContainsKey(assetName))
         {
             if (IsInternetAvailable())
             {
-                StartCoroutine(CacheOrDownloadAssetBundle(assetName, lastHashName));
+                StartCoroutine(CacheOrDownloadAssetBundle(assetName, savedHash));
             }
             else
             {
                 loading.SetActive(false);
-                if (string.IsNullOrEmpty(lastHashName) || lastHashName == string.Empty)
+                if (string.IsNullOrEmpty(savedHash) || savedHash == string.Empty)
                 {
                     if (PlayerPrefs.HasKey("OtherLanguageName"))
                     {
@@ -171,7 +171,7 @@ public class AssetBundleManager : MonoBehaviour
                 {
                     // Offline with a known hash, the coroutine loads the cached copy of that
                     // version if present and English otherwise.
-                    StartCoroutine(CacheOrDownloadAssetBundle(assetName, lastHashName));
+                    StartCoroutine(CacheOrDownloadAssetBundle(assetName, savedHash));
                 }
             }
         }
@@ -187,7 +187,7 @@ public class AssetBundleManager : MonoBehaviour
         }
     }
 
-    IEnumerator CacheOrDownloadAssetBundle(string assetName, string tempHashString)
+    IEnumerator CacheOrDownloadAssetBundle(string assetName, string savedHash)
     {
         // Unity's cache must be ready before versioned bundle requests can look it up.
         while (!Caching.ready)
@@ -201,8 +201,8 @@ public class AssetBundleManager : MonoBehaviour
             // only when it finds the connection gone while loading is visible.
             InvokeRepeating("CheckForInternetContinuous", 1, 2);
             isDownloadedAssetBundle = false;
-            string URLString1 = urlForSound + assetName + ".manifest";
-            UnityWebRequest uwwManifest = UnityWebRequest.Get(URLString1);
+            string manifestURLString = urlForSound + assetName + ".manifest";
+            UnityWebRequest uwwManifest = UnityWebRequest.Get(manifestURLString);
             PlayerPrefs.SetString("DownloadingProgress", "Menifest");
             // A manifest error ends the coroutine without loading any bundle or raising the event.
             yield return uwwManifest.SendWebRequest();
@@ -219,8 +219,8 @@ public class AssetBundleManager : MonoBehaviour
                 // with fewer than eleven lines makes this indexing throw.
                 string hashRow = uwwManifest.downloadHandler.text.ToString().Split("\n".ToCharArray())[5];
                 hash = Hash128.Parse(hashRow.Split(':')[1].Trim());
-                string tempString = uwwManifest.downloadHandler.text.ToString().Split("\n".ToCharArray())[10];
-                downloadSize = int.Parse(tempString.Split(':')[1].Trim());
+                string sizeRow = uwwManifest.downloadHandler.text.ToString().Split("\n".ToCharArray())[10];
+                downloadSize = int.Parse(sizeRow.Split(':')[1].Trim());
                 uwwManifest.Dispose();
                 if (hash.isValid)
                 {
@@ -245,7 +245,7 @@ public class AssetBundleManager : MonoBehaviour
         }
         else
         {
-            hash = Hash128.Parse(tempHashString);
+            hash = Hash128.Parse(savedHash);
             // With no connection only a version already in the cache can be loaded; anything else
             // falls back to English.
             if (!Caching.IsVersionCached(assetName, hash))
@@ -268,7 +268,7 @@ public class AssetBundleManager : MonoBehaviour
     /// stores or reuses the bundle in the dictionary, and either announces it or, after a forced
     /// cancel, re-requests the saved language.
     /// </summary>
-    void DownloadAssetBundle(string assetName, UnityWebRequest www, Hash128 hashString)
+    void DownloadAssetBundle(string assetName, UnityWebRequest www, Hash128 hash)
     {
         if (www.error != null)
         {
@@ -276,7 +276,7 @@ public class AssetBundleManager : MonoBehaviour
         }
         else
         {
-            PlayerPrefs.SetString(assetName + "_hash", hashString.ToString());
+            PlayerPrefs.SetString(assetName + "_hash", hash.ToString());
             // If another request stored this name first, the earlier bundle is kept and the new
             // one is not stored.
             if (!dictDownloadedBundles.ContainsKey(assetName))
@@ -374,7 +374,7 @@ public class AssetBundleManager : MonoBehaviour
                 // Both sizes are divided by 1024 before the ratio; for a 2,048,000 byte download
                 // with 1,024,000 bytes received, 1000 / 2000 * 100 rounds to 50.
                 float kb = (www.downloadedBytes / 1024);
-                float percentage = (Mathf.Round(kb / (float)(downloadSize / 1024) * 100));
+                float percentage = (Mathf.Round(kb / (downloadSize / 1024) * 100));
                 downloadingProgress = percentage;
             }
             else

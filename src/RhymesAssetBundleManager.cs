@@ -34,7 +34,7 @@ public class RhymesAssetBundleManager : Singleton<RhymesAssetBundleManager>
 
     int DefaultRhymesBundle = 1;
 
-    private string[] arrayDownloadBundle;
+    private string[] rhymesIdsToPlay;
 
     #endregion
 
@@ -98,8 +98,7 @@ public class RhymesAssetBundleManager : Singleton<RhymesAssetBundleManager>
                     }
                 }
             }
-            int arrayDownloadBundleLength = arrayDownloadBundle.Length;
-            for (int i = 0; i < arrayDownloadBundleLength; i++)
+            for (int i = 0; i < arrayDownloadBundle.Length; i++)
             {
                 if (arrayDownloadBundle[i].Length > 0 && int.Parse(arrayDownloadBundle[i]) > DefaultRhymesBundle)
                 {
@@ -171,7 +170,7 @@ public class RhymesAssetBundleManager : Singleton<RhymesAssetBundleManager>
     public void resetRandomPlayRhymesList()
     {
         string RhymesBundleEnableDataDetails = PlayerPrefs.GetString("UserEnableRhymesBundleIdToPlay", "1");
-        arrayDownloadBundle = RhymesBundleEnableDataDetails.Split(',');
+        rhymesIdsToPlay = RhymesBundleEnableDataDetails.Split(',');
       
         lastPlayedRhymesId = 0;
     }
@@ -184,15 +183,15 @@ public class RhymesAssetBundleManager : Singleton<RhymesAssetBundleManager>
     {
         int i = 0;
         {
-            int RandomdefaultId = int.Parse(arrayDownloadBundle[UnityEngine.Random.Range(0, arrayDownloadBundle.Length)]);           
+            int RandomdefaultId = int.Parse(rhymesIdsToPlay[UnityEngine.Random.Range(0, rhymesIdsToPlay.Length)]);           
             i = lstRhymesBundleDataDetails.FindIndex(f => f.Bundle_Id == RandomdefaultId);
-            if (arrayDownloadBundle.Length > 0)
+            if (rhymesIdsToPlay.Length > 0)
             {
-                List<string> Lstdownload = new List<string>(arrayDownloadBundle);
+                List<string> Lstdownload = new List<string>(rhymesIdsToPlay);
                 Lstdownload.Remove(RandomdefaultId.ToString());
-                arrayDownloadBundle = Lstdownload.ToArray();
+                rhymesIdsToPlay = Lstdownload.ToArray();
             }        
-            if (arrayDownloadBundle.Length < 1)
+            if (rhymesIdsToPlay.Length < 1)
             {
                 resetRandomPlayRhymesList();
             }
@@ -338,8 +337,7 @@ public class RhymesAssetBundleManager : Singleton<RhymesAssetBundleManager>
                     yield return null;
                 }
 
-                Hash128 hashValue = new Hash128();
-                hashValue = Hash128.Parse(BundleHashValueString);
+                Hash128 hashValue = Hash128.Parse(BundleHashValueString);
                 if (Caching.IsVersionCached(assetName, hashValue))
                 {
                     UnityWebRequest www = new UnityWebRequest();
