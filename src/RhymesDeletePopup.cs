@@ -32,26 +32,26 @@ public class RhymesDeletePopup : Singleton<RhymesDeletePopup>
     {
         RhymesList = Singleton<RhymesAssetBundleManager>.Instance.lstRhymesBundleDataDetails.ToList();
         int count = RhymesList.Count;
-        int notDownloadedCount = 0;
+        int downloadedCount = 0;
         for (int i = 0; i < count; i++)
         {
             PhotoDownloadAssetBundleDetails item = RhymesList[i];
             // Pack 1 never gets a row, so it cannot be deleted here.
             if (item.isBundleDownloaded && item.Bundle_Id != 1)
             {
-                notDownloadedCount++;
-                GameObject mmm = Instantiate(defaultRhymesObject);
-                mmm.transform.SetParent(RhymesContainer.transform);
-                mmm.transform.name = "Rhymes_" + item.Bundle_Id;
-                RectTransform yty = mmm.GetComponent<RectTransform>();
-                yty.localScale = Vector3.one;
-                yty.anchoredPosition3D = Vector3.zero;
-                mmm.transform.Find("RhymesName").GetComponent<Text>().text = item.CategoryName;
-                mmm.SetActive(true);
+                downloadedCount++;
+                GameObject rhymesItem = Instantiate(defaultRhymesObject);
+                rhymesItem.transform.SetParent(RhymesContainer.transform);
+                rhymesItem.transform.name = "Rhymes_" + item.Bundle_Id;
+                RectTransform itemRect = rhymesItem.GetComponent<RectTransform>();
+                itemRect.localScale = Vector3.one;
+                itemRect.anchoredPosition3D = Vector3.zero;
+                rhymesItem.transform.Find("RhymesName").GetComponent<Text>().text = item.CategoryName;
+                rhymesItem.SetActive(true);
             }
         }
         // With fewer than five rows, vertical scrolling is turned off.
-        if (notDownloadedCount < 5)
+        if (downloadedCount < 5)
         {
             RectTransform scroll_rect = RhymesContainer.transform.parent.gameObject.GetComponent<RectTransform>();
 
@@ -59,7 +59,7 @@ public class RhymesDeletePopup : Singleton<RhymesDeletePopup>
         }
         // Adds one for pack 1, which has no row: with no deletable rows the value is 1 and the
         // empty message shows.
-        onShowNoRhymesMessage(notDownloadedCount+1);
+        onShowNoRhymesMessage(downloadedCount+1);
         if (AspectRatio > 2)
         {
             SetUI_ForIphoneX();
@@ -120,10 +120,10 @@ public class RhymesDeletePopup : Singleton<RhymesDeletePopup>
     }
     void deleteChild()
     {
-        GameObject getVd = Singleton<StackManager>.Instance.SpawnUIScreen("DeleteRhymesFromGamePortrait", false, true);
+        GameObject popup = Singleton<StackManager>.Instance.SpawnUIScreen("DeleteRhymesFromGamePortrait", false, true);
         // Set after spawning, so the confirmation's OnEnable has already run before it receives
         // the row.
-        getVd.GetComponent<DeleteRhymesDataPopup>().ObjToDelete = selectChild;
+        popup.GetComponent<DeleteRhymesDataPopup>().ObjToDelete = selectChild;
         selectChild = null;
     }
 }

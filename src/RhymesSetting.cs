@@ -51,27 +51,27 @@ public class RhymesSetting : MonoBehaviour {
         {
             PhotoDownloadAssetBundleDetails item = RhymesList[i];
          
-            GameObject mmm = Instantiate(defaultRhymesObject);
-            mmm.transform.name = "Rhymes_" + item.Bundle_Id;
-            mmm.transform.SetParent(RhymesContainer.transform);
-            RectTransform yty = mmm.GetComponent<RectTransform>();
-            yty.localScale = Vector3.one;
-            yty.anchoredPosition3D = Vector3.zero;
-            mmm.transform.Find("RhymesName").GetComponent<Text>().text = item.CategoryName;
-            mmm.SetActive(true);
+            GameObject rhymesItem = Instantiate(defaultRhymesObject);
+            rhymesItem.transform.name = "Rhymes_" + item.Bundle_Id;
+            rhymesItem.transform.SetParent(RhymesContainer.transform);
+            RectTransform itemRect = rhymesItem.GetComponent<RectTransform>();
+            itemRect.localScale = Vector3.one;
+            itemRect.anchoredPosition3D = Vector3.zero;
+            rhymesItem.transform.Find("RhymesName").GetComponent<Text>().text = item.CategoryName;
+            rhymesItem.SetActive(true);
             // The toggle reflects the set loaded in OnEnable. Only downloaded packs show it; the
             // others show the download button, unless their download has already started.
-            mmm.transform.Find("Background").GetComponent<Toggle>().isOn = enableRhymes.Contains(item.Bundle_Id);
-            mmm.transform.Find("Background").gameObject.SetActive(item.isBundleDownloaded);
-            mmm.transform.Find("downloadBtn").gameObject.SetActive(!item.isBundleDownloaded && !item.isStartBundleDownload);
-            mmm.transform.Find("downloadingStatue").gameObject.SetActive(item.isStartBundleDownload);
+            rhymesItem.transform.Find("Background").GetComponent<Toggle>().isOn = enableRhymes.Contains(item.Bundle_Id);
+            rhymesItem.transform.Find("Background").gameObject.SetActive(item.isBundleDownloaded);
+            rhymesItem.transform.Find("downloadBtn").gameObject.SetActive(!item.isBundleDownloaded && !item.isStartBundleDownload);
+            rhymesItem.transform.Find("downloadingStatue").gameObject.SetActive(item.isStartBundleDownload);
             // A download begun earlier is still running: reattach its progress label and restart
             // polling, cancelling existing invokes first so that only one loop runs.
             if (item.isStartBundleDownload)
             {
                 isDownloadRhymesBundle = true;
-                RhymesBundlePercentageText = mmm.transform.Find("downloadingStatue/Text_Percentage").GetComponent<Text>();
-                downloadingRhymesName = mmm.name;
+                RhymesBundlePercentageText = rhymesItem.transform.Find("downloadingStatue/Text_Percentage").GetComponent<Text>();
+                downloadingRhymesName = rhymesItem.name;
                 if (IsInvoking("InvokeDownloadProcessDisplayPopup"))
                     CancelInvoke("InvokeDownloadProcessDisplayPopup");
                 if (IsInvoking("DisplayDownloadingProgressTextForRhymesBundle"))
@@ -251,10 +251,10 @@ public class RhymesSetting : MonoBehaviour {
                     // when no download is running.
                     if (Singleton<MutliDownloadTimerController>.Instance.isDownloadAssetBundleForToday)
                     {
-                        GameObject getVd = Singleton<StackManager>.Instance.SpawnUIScreen("DownloadProcessOfRhymesPopupPortrait", false, true);
-                        getVd.transform.Find("Main_Content/BackGround/Image_downloadingcircle").gameObject.SetActive(false);
-                        getVd.transform.Find("Main_Content/txt_message").gameObject.SetActive(false);
-                        getVd.transform.Find("Main_Content/OtherRhymesDownloding").gameObject.SetActive(true);
+                        GameObject popup = Singleton<StackManager>.Instance.SpawnUIScreen("DownloadProcessOfRhymesPopupPortrait", false, true);
+                        popup.transform.Find("Main_Content/BackGround/Image_downloadingcircle").gameObject.SetActive(false);
+                        popup.transform.Find("Main_Content/txt_message").gameObject.SetActive(false);
+                        popup.transform.Find("Main_Content/OtherRhymesDownloding").gameObject.SetActive(true);
                       
                     }
                     
@@ -281,14 +281,14 @@ public class RhymesSetting : MonoBehaviour {
         isDownloadRhymesBundle = false;
         downloadingRhymesName = null;
 
-        GameObject getVd = Singleton<StackManager>.Instance.PeekScreen();
-        if (getVd != null)
+        GameObject topScreen = Singleton<StackManager>.Instance.PeekScreen();
+        if (topScreen != null)
         {
             // Closes the timer or progress popup if it is on top of the stack, matched by a
             // substring of the screen name.
-            if (getVd.name.Contains("NextRhymesDownloadTimerPopup")|| getVd.name.Contains("DownloadProcessOfRhymesPopupPortrait"))
+            if (topScreen.name.Contains("NextRhymesDownloadTimerPopup")|| topScreen.name.Contains("DownloadProcessOfRhymesPopupPortrait"))
             {
-                Destroy(getVd);
+                Destroy(topScreen);
                 Singleton<StackManager>.Instance.PopScreeen();
             }
         }
@@ -308,10 +308,10 @@ public class RhymesSetting : MonoBehaviour {
     }
     void InvokeDownloadProcessDisplayPopup()
     {
-        GameObject getVd = Singleton<StackManager>.Instance.SpawnUIScreen("DownloadProcessOfRhymesPopupPortrait", false, true);
-        getVd.transform.Find("Main_Content/BackGround/Image_downloadingcircle").gameObject.SetActive(true);
-        getVd.transform.Find("Main_Content/txt_message").gameObject.SetActive(true);
-        getVd.transform.Find("Main_Content/OtherRhymesDownloding").gameObject.SetActive(false);
+        GameObject popup = Singleton<StackManager>.Instance.SpawnUIScreen("DownloadProcessOfRhymesPopupPortrait", false, true);
+        popup.transform.Find("Main_Content/BackGround/Image_downloadingcircle").gameObject.SetActive(true);
+        popup.transform.Find("Main_Content/txt_message").gameObject.SetActive(true);
+        popup.transform.Find("Main_Content/OtherRhymesDownloding").gameObject.SetActive(false);
     }
     /// <summary>
     /// Label and name of the row being downloaded, set when a download starts or is found in Start;
