@@ -122,11 +122,11 @@ public class MutliDownloadTimerController : Singleton<MutliDownloadTimerControll
         // passed.
         if (downloadAssetBundleCount > 1)
         {
-            DateTime oDate = GetCurrentDateTime();
-            oDate = oDate.AddSeconds(1800);
+            DateTime nextDownloadDate = GetCurrentDateTime();
+            nextDownloadDate = nextDownloadDate.AddSeconds(1800);
             // The deadline is written with the current culture's ToString and parsed back with
             // Convert.ToDateTime, so both depend on the same culture and local clock.
-            PlayerPrefs.SetString("NextAssetBundleDownloadDate", oDate.ToString());
+            PlayerPrefs.SetString("NextAssetBundleDownloadDate", nextDownloadDate.ToString());
 
             isDownloadAssetBundleForToday = false;
             ReadStoredData();

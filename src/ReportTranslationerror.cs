@@ -16,7 +16,7 @@ public class ReportTranslationerror : MonoBehaviour
 
     void Awake()
     {
-        SendBtn.gameObject.GetComponent<Button>().interactable = false;
+        SendBtn.interactable = false;
         SendBtnText.enabled = false;
     }
 
@@ -32,14 +32,14 @@ public class ReportTranslationerror : MonoBehaviour
 
 				if (Entertext.text.Trim().Length >= 1 && !string.IsNullOrEmpty(Entertext.text)) 
 				{
-					SendBtn.gameObject.GetComponent<Button>().interactable = true;
+					SendBtn.interactable = true;
 					SendBtnText.enabled = true;
 				}
 				else 
 				{
 
             
-                    SendBtn.gameObject.GetComponent<Button>().interactable = false;
+                    SendBtn.interactable = false;
                     SendBtnText.enabled = false;
 				}
 			

@@ -86,7 +86,6 @@ public class AudioReplaceManager : Singleton<AudioReplaceManager>
                         }
                     }
 
-                    int count = dict_AudioToReplace.Count;
                     // Loads the cached files one at a time, each waiting for the previous one; if
                     // two tags share a file, the lookup below gives the clip only to the first
                     // tag.

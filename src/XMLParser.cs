@@ -36,11 +36,10 @@ public class XMLParser
 			break;
 		case FileLocation.PersistantResource:
 		{
-			bool flag = false;
-			flag = ((directoryName == PersistantDirectory.None.ToString()) ? fileExists(path, FileLocation.PersistantResource) : FileExistsInDirectory(path, directoryName.ToString()));
-			if (flag)
+			bool fileFound = (directoryName == PersistantDirectory.None.ToString()) ? fileExists(path, FileLocation.PersistantResource) : FileExistsInDirectory(path, directoryName);
+			if (fileFound)
 			{
-				byte[] bytes = (directoryName == PersistantDirectory.None.ToString()) ? File.ReadAllBytes(Application.persistentDataPath + "/" + path) : File.ReadAllBytes(Application.persistentDataPath + "/" + DataEncryptor.GetEncryptedString(directoryName.ToString()) + "/" + path);
+				byte[] bytes = (directoryName == PersistantDirectory.None.ToString()) ? File.ReadAllBytes(Application.persistentDataPath + "/" + path) : File.ReadAllBytes(Application.persistentDataPath + "/" + DataEncryptor.GetEncryptedString(directoryName) + "/" + path);
 				string s = (!isEncrypted) ? Encoding.UTF8.GetString(bytes, 0, bytes.Length) : DataEncryptor.Decrypt(Encoding.UTF8.GetString(bytes, 0, bytes.Length));
 				result = XDocument.Parse(s);
 			}
@@ -57,7 +56,7 @@ public class XMLParser
 		case FileLocation.ApplicationResource:
 			return true;
 		case FileLocation.PersistantResource:
-			return File.Exists(Application.persistentDataPath + "/" + path) ? true : false;
+			return File.Exists(Application.persistentDataPath + "/" + path);
 		default:
 			return false;
 		}
@@ -74,7 +73,7 @@ public class XMLParser
 		{
 			return false;
 		}
-		return File.Exists(Application.persistentDataPath + "/" + directoryName + "/" + fileName) ? true : false;
+		return File.Exists(Application.persistentDataPath + "/" + directoryName + "/" + fileName);
 	}
 
 	public static void SaveXMLToPath(XDocument xDoc, string fileName, string directoryName, bool doEncrypt = true)
@@ -106,8 +105,7 @@ public class XMLParser
 			break;
 		case FileLocation.PersistantResource:
 		{
-			bool flag = File.Exists(Application.persistentDataPath + "/" + path);
-			if (flag)
+			if (File.Exists(Application.persistentDataPath + "/" + path))
 			{
 				File.Delete(Application.persistentDataPath + "/" + path);
 			}
