@@ -42,8 +42,8 @@ public class FireworksMode : MonoBehaviour
 
 	private void Start()
 	{
-		Screen.sleepTimeout = -1;
-		isFireworkVibration = ((Singleton<MultiUserController>.Instance.GetCurrentChildValueInt("isFireworkVibration") == 0) ? true : false);
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
+		isFireworkVibration = Singleton<MultiUserController>.Instance.GetCurrentChildValueInt("isFireworkVibration") == 0;
 		thisAudioSource = GetComponent<AudioSource>();
 		GamePlayUI.Instance.EnableCloseButton();
 		callAutoFireWorks();
@@ -51,7 +51,7 @@ public class FireworksMode : MonoBehaviour
 
 	private void OnDisable()
 	{
-		Screen.sleepTimeout = -2;
+		Screen.sleepTimeout = SleepTimeout.SystemSetting;
 	}
 
 	private void callAutoFireWorks()
@@ -138,13 +138,12 @@ public class FireworksMode : MonoBehaviour
 
 	private void MobileParticleCreation(Vector2 _position, bool isStopInvoke = true)
 	{
-		float f = CurveWeightedRandom(RandomVar_Curve);
-		int num = Mathf.RoundToInt(f);
-		if (num > 39)
+		int particleIndex = Mathf.RoundToInt(CurveWeightedRandom(RandomVar_Curve));
+		if (particleIndex > 39)
 		{
-			num = 38;
+			particleIndex = 38;
 		}
-		ParticleObj = UnityEngine.Object.Instantiate(particleArray[num], _position, base.transform.rotation, base.transform);
+		ParticleObj = UnityEngine.Object.Instantiate(particleArray[particleIndex], _position, base.transform.rotation, base.transform);
 		if (isStopInvoke)
 		{
 			isRandomPlay = false;
@@ -155,8 +154,8 @@ public class FireworksMode : MonoBehaviour
 		}
 		currPos = Camera.main.ScreenToWorldPoint(_position);
 		ParticleObj.transform.position = new Vector3(currPos.x, currPos.y, -6f);
-		float num2 = UnityEngine.Random.Range(1.01f, 2.01f);
-		ParticleObj.transform.localScale = new Vector3(num2, num2, num2);
+		float scale = UnityEngine.Random.Range(1.01f, 2.01f);
+		ParticleObj.transform.localScale = new Vector3(scale, scale, scale);
 		if (Singleton<AudioManager>.Instance.isSoundEnabled)
 		{
 			StartCoroutine(playSound(lstAudioToPlay[SoundCount]));
@@ -218,7 +217,7 @@ public class FireworksMode : MonoBehaviour
 			{
 				currentTouchCount = 5;
 			}
-			vibrateWaitTime -= (float)currentTouchCount * 0.05f;
+			vibrateWaitTime -= currentTouchCount * 0.05f;
 			vibrateTime += currentTouchCount * 5;
 			if (currentTouchCount > 0)
 			{
