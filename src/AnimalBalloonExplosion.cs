@@ -46,49 +46,49 @@ public class AnimalBalloonExplosion : MonoBehaviour, IPointerEnterHandler, IEven
 
 	private void SpawnedParticle(string particleNumber)
 	{
-		Transform transform2;
+		Transform particle;
 		switch (particleNumber)
 		{
 		case "Bee_Balloon":
-			transform2 = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-yellow");
+			particle = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-yellow");
 			break;
 		case "Cat_Balloon":
-			transform2 = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-orange");
+			particle = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-orange");
 			break;
 		case "Dog_Balloon":
-			transform2 = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-brown");
+			particle = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-brown");
 			break;
 		case "Frob_Balloon":
-			transform2 = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-green");
+			particle = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-green");
 			break;
 		case "Geraffe_Balloon":
-			transform2 = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-orange");
+			particle = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-orange");
 			break;
 		case "Lion_Balloon":
-			transform2 = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-orange");
+			particle = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-orange");
 			break;
 		case "Monkey_Balloon":
-			transform2 = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-brown");
+			particle = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-brown");
 			break;
 		case "Panda_Balloon":
-			transform2 = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-white");
+			particle = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-white");
 			break;
 		case "Penguin_balloon":
-			transform2 = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-white");
+			particle = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-white");
 			break;
 		case "Rabbit_Balloon":
-			transform2 = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-pink");
+			particle = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-pink");
 			break;
 		case "Tiger_Balloon":
-			transform2 = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-yellow");
+			particle = ParticleSpawner.ParticlePool.Spawn("animal_balloon blast-yellow");
 			break;
 		default:
-			transform2 = ParticleSpawner.ParticlePool.Spawn("balloon blast-pink");
+			particle = ParticleSpawner.ParticlePool.Spawn("balloon blast-pink");
 			break;
 		}
-		transform2.SetParent(base.transform);
-		transform2.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
-		transform2.gameObject.SetActive(true);
+		particle.SetParent(base.transform);
+		particle.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+		particle.gameObject.SetActive(true);
 		base.transform.Find("Image").GetComponent<Image>().DOFade(0f, 0.3f);
 	}
 

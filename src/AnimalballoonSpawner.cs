@@ -59,22 +59,22 @@ public class AnimalballoonSpawner : MonoBehaviour
 
 	private void CheckForSpeed()
 	{
-		int currentChildValueInt = Singleton<MultiUserController>.Instance.GetCurrentChildValueInt("BalloonModeSpeed");
-		if (currentChildValueInt == 3)
+		int userSpeed = Singleton<MultiUserController>.Instance.GetCurrentChildValueInt("BalloonModeSpeed");
+		if (userSpeed == 3)
 		{
 			SpawnminDelay = 0.5f;
 			SpawnmaxDelay = 0.7f;
 			minSpeed = 9f;
 			maxSpeed = 11f;
 		}
-		else if (currentChildValueInt == 2)
+		else if (userSpeed == 2)
 		{
 			SpawnminDelay = 1f;
 			SpawnmaxDelay = 1.5f;
 			minSpeed = 15f;
 			maxSpeed = 18f;
 		}
-		else if (currentChildValueInt == 1)
+		else if (userSpeed == 1)
 		{
 			SpawnminDelay = 1.8f;
 			SpawnmaxDelay = 2.1f;
@@ -171,18 +171,18 @@ public class AnimalballoonSpawner : MonoBehaviour
 
 	private void SpawnRandomAnimal(int RandomBalloonNum)
 	{
-		Transform transform = UnityEngine.Object.Instantiate(AnimalBalloon);
-		if (transform != null)
+		Transform spawnedAnimalBalloon = UnityEngine.Object.Instantiate(AnimalBalloon);
+		if (spawnedAnimalBalloon != null)
 		{
-			transform.SetParent(base.transform);
-			transform.localScale = Vector3.one;
-			transform.localPosition = spawnPoints[RandomSpawnPoint];
-			transform.name = transform.name.Replace("(Clone)", string.Empty);
-			GameObject gameObject = transform.Find("Image").gameObject;
-			gameObject.GetComponent<UnityEngine.UI.Image>().sprite = lstOfAnimalSprites[RandomBalloonNum];
-			transform.GetComponent<AnimalBalloonExplosion>().particleNumber = lstOfAnimalSprites[RandomBalloonNum].name;
-			transform.GetComponent<RectTransform>().sizeDelta = gameObject.GetComponent<RectTransform>().sizeDelta;
-			StartAnimation(transform);
+			spawnedAnimalBalloon.SetParent(base.transform);
+			spawnedAnimalBalloon.localScale = Vector3.one;
+			spawnedAnimalBalloon.localPosition = spawnPoints[RandomSpawnPoint];
+			spawnedAnimalBalloon.name = spawnedAnimalBalloon.name.Replace("(Clone)", string.Empty);
+			GameObject image = spawnedAnimalBalloon.Find("Image").gameObject;
+			image.GetComponent<UnityEngine.UI.Image>().sprite = lstOfAnimalSprites[RandomBalloonNum];
+			spawnedAnimalBalloon.GetComponent<AnimalBalloonExplosion>().particleNumber = lstOfAnimalSprites[RandomBalloonNum].name;
+			spawnedAnimalBalloon.GetComponent<RectTransform>().sizeDelta = image.GetComponent<RectTransform>().sizeDelta;
+			StartAnimation(spawnedAnimalBalloon);
 		}
 	}
 

@@ -41,46 +41,46 @@ public class BalloonExplosion : MonoBehaviour, IPointerEnterHandler, IEventSyste
 
 	private void SpawnedParticle(string particleNumber)
 	{
-		Transform transform;
+		Transform particle;
 		switch (particleNumber)
 		{
 		case "01":
-			transform = ParticleSpawner.ParticlePool.Spawn("balloon blast-pink");
+			particle = ParticleSpawner.ParticlePool.Spawn("balloon blast-pink");
 			break;
 		case "02":
-			transform = ParticleSpawner.ParticlePool.Spawn("balloon blast-orange");
+			particle = ParticleSpawner.ParticlePool.Spawn("balloon blast-orange");
 			break;
 		case "03":
-			transform = ParticleSpawner.ParticlePool.Spawn("balloon blast-red");
+			particle = ParticleSpawner.ParticlePool.Spawn("balloon blast-red");
 			break;
 		case "04":
-			transform = ParticleSpawner.ParticlePool.Spawn("balloon blast-green");
+			particle = ParticleSpawner.ParticlePool.Spawn("balloon blast-green");
 			break;
 		case "05":
-			transform = ParticleSpawner.ParticlePool.Spawn("balloon blast-aquaGreen");
+			particle = ParticleSpawner.ParticlePool.Spawn("balloon blast-aquaGreen");
 			break;
 		case "06":
-			transform = ParticleSpawner.ParticlePool.Spawn("balloon blast-blue");
+			particle = ParticleSpawner.ParticlePool.Spawn("balloon blast-blue");
 			break;
 		case "07":
-			transform = ParticleSpawner.ParticlePool.Spawn("balloon blast-yellow");
+			particle = ParticleSpawner.ParticlePool.Spawn("balloon blast-yellow");
 			break;
 		case "08":
-			transform = ParticleSpawner.ParticlePool.Spawn("balloon blast-purple");
+			particle = ParticleSpawner.ParticlePool.Spawn("balloon blast-purple");
 			break;
 		case "09":
-			transform = ParticleSpawner.ParticlePool.Spawn("balloon blast-green");
+			particle = ParticleSpawner.ParticlePool.Spawn("balloon blast-green");
 			break;
 		case "10":
-			transform = ParticleSpawner.ParticlePool.Spawn("balloon blast-orange");
+			particle = ParticleSpawner.ParticlePool.Spawn("balloon blast-orange");
 			break;
 		default:
-			transform = ParticleSpawner.ParticlePool.Spawn("balloon blast-pink");
+			particle = ParticleSpawner.ParticlePool.Spawn("balloon blast-pink");
 			break;
 		}
-		transform.SetParent(base.transform);
-		transform.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
-		transform.gameObject.SetActive(true);
+		particle.SetParent(base.transform);
+		particle.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+		particle.gameObject.SetActive(true);
 		base.transform.Find("Image").GetComponent<Image>().DOFade(0f, 0.3f);
 	}
 

@@ -134,7 +134,7 @@ public class FruitSpawner : MonoBehaviour
 
     void SpawnRandomFood(int RandomfruitNum)
     {
-        Transform spawnedFruit = (Transform)Instantiate(Fruitobject[RandomfruitNum]);
+        Transform spawnedFruit = Instantiate(Fruitobject[RandomfruitNum]);
         if (spawnedFruit != null)
         {
             spawnedFruit.SetParent(transform);

@@ -152,7 +152,7 @@ public class RegularBalloonSpawner : MonoBehaviour
 
     void SpawnRandomRegular(int RandomBalloonNum)
     {
-        Transform spawnedRegularBalloon = (Transform)Instantiate(RegularBalloon);
+        Transform spawnedRegularBalloon = Instantiate(RegularBalloon);
         if (spawnedRegularBalloon != null)
         {
             spawnedRegularBalloon.SetParent(transform);

@@ -176,7 +176,7 @@ public class SmileyballoonSpawner : MonoBehaviour
 
         int sprite_Img_Anim = (int)System.Enum.Parse(typeof(SmileyAnim), ParticleImgName);
 
-        Transform spawnedSmileyBalloon = (Transform)Instantiate(SmileyBalloon);
+        Transform spawnedSmileyBalloon = Instantiate(SmileyBalloon);
         if (spawnedSmileyBalloon != null)
         {
             spawnedSmileyBalloon.SetParent(transform);
