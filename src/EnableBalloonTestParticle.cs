@@ -19,11 +19,11 @@ public class EnableBalloonTestParticle : MonoBehaviour
 		StopCoroutine("BalloonDisable");
 		ParticleSystem.EmissionModule emission = base.transform.GetComponent<ParticleSystem>().emission;
 		emission.enabled = true;
-		ParticleSystem.EmissionModule emission2 = base.transform.Find("balloon-orange").GetComponent<ParticleSystem>().emission;
-		emission2.enabled = true;
-		ParticleSystem.EmissionModule emission3 = base.transform.Find("balloon-violet").GetComponent<ParticleSystem>().emission;
-		emission3.enabled = true;
-		ParticleSystem.EmissionModule emission4 = base.transform.Find("balloon-yellow").GetComponent<ParticleSystem>().emission;
-		emission4.enabled = true;
+		ParticleSystem.EmissionModule orangeEmission = base.transform.Find("balloon-orange").GetComponent<ParticleSystem>().emission;
+		orangeEmission.enabled = true;
+		ParticleSystem.EmissionModule violetEmission = base.transform.Find("balloon-violet").GetComponent<ParticleSystem>().emission;
+		violetEmission.enabled = true;
+		ParticleSystem.EmissionModule yellowEmission = base.transform.Find("balloon-yellow").GetComponent<ParticleSystem>().emission;
+		yellowEmission.enabled = true;
 	}
 }

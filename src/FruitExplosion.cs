@@ -25,18 +25,18 @@ public class FruitExplosion : MonoBehaviour, IPointerEnterHandler, IEventSystemH
 
 	private void CheckForSpeed()
 	{
-		int currentChildValueInt = Singleton<MultiUserController>.Instance.GetCurrentChildValueInt("BalloonModeSpeed");
-		if (currentChildValueInt == 3)
+		int userSpeed = Singleton<MultiUserController>.Instance.GetCurrentChildValueInt("BalloonModeSpeed");
+		if (userSpeed == 3)
 		{
 			InitMassValue = 0.75f;
 			InitGravityValue = 1.85f;
 		}
-		else if (currentChildValueInt == 2)
+		else if (userSpeed == 2)
 		{
 			InitMassValue = 1f;
 			InitGravityValue = 1.12f;
 		}
-		else if (currentChildValueInt == 1)
+		else if (userSpeed == 1)
 		{
 			InitMassValue = 1.5f;
 			InitGravityValue = 0.5f;
@@ -45,14 +45,14 @@ public class FruitExplosion : MonoBehaviour, IPointerEnterHandler, IEventSystemH
 
 	private void Start()
 	{
-		Rigidbody2D component = GetComponent<Rigidbody2D>();
+		Rigidbody2D body = GetComponent<Rigidbody2D>();
 		CheckForSpeed();
-		if (component != null)
+		if (body != null)
 		{
-			component.gravityScale = InitGravityValue;
-			component.mass = InitMassValue;
-			component.AddForce(base.transform.up * UnityEngine.Random.Range(18, 20), ForceMode2D.Impulse);
-			component.AddTorque(UnityEngine.Random.Range(-25, 30));
+			body.gravityScale = InitGravityValue;
+			body.mass = InitMassValue;
+			body.AddForce(base.transform.up * UnityEngine.Random.Range(18, 20), ForceMode2D.Impulse);
+			body.AddTorque(UnityEngine.Random.Range(-25, 30));
 		}
 		StartCoroutine("DestroyObject");
 	}
@@ -69,8 +69,7 @@ public class FruitExplosion : MonoBehaviour, IPointerEnterHandler, IEventSystemH
 			Shadow_Image.SetActive(false);
 			base.transform.GetComponent<Button>().interactable = false;
 			FruitSpawner.Instance.PlayClip();
-			int num = array_ParticleObject.Length;
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < array_ParticleObject.Length; i++)
 			{
 				array_ParticleObject[i].SetActive(true);
 			}
@@ -82,23 +81,23 @@ public class FruitExplosion : MonoBehaviour, IPointerEnterHandler, IEventSystemH
 				{
 					continue;
 				}
-				Rigidbody2D component = item.GetComponent<Rigidbody2D>();
-				if (component != null)
+				Rigidbody2D body = item.GetComponent<Rigidbody2D>();
+				if (body != null)
 				{
 					if (item.name.Contains("_L"))
 					{
-						component.AddForce(new Vector2(UnityEngine.Random.Range(-100f, 0f), UnityEngine.Random.Range(-25f, 30f)), ForceMode2D.Impulse);
+						body.AddForce(new Vector2(UnityEngine.Random.Range(-100f, 0f), UnityEngine.Random.Range(-25f, 30f)), ForceMode2D.Impulse);
 					}
 					else if (item.name.Contains("_M"))
 					{
-						component.AddForce(new Vector2(UnityEngine.Random.Range(0f, 30f), UnityEngine.Random.Range(-25f, 30f)), ForceMode2D.Impulse);
+						body.AddForce(new Vector2(UnityEngine.Random.Range(0f, 30f), UnityEngine.Random.Range(-25f, 30f)), ForceMode2D.Impulse);
 					}
 					else if (item.name.Contains("_R"))
 					{
-						component.AddForce(new Vector2(UnityEngine.Random.Range(30f, 100f), UnityEngine.Random.Range(-25f, 30f)), ForceMode2D.Impulse);
+						body.AddForce(new Vector2(UnityEngine.Random.Range(30f, 100f), UnityEngine.Random.Range(-25f, 30f)), ForceMode2D.Impulse);
 					}
-					component.AddTorque(UnityEngine.Random.Range(-30, 30));
-					StartCoroutine(OnExplode(component));
+					body.AddTorque(UnityEngine.Random.Range(-30, 30));
+					StartCoroutine(OnExplode(body));
 				}
 			}
 			delay = 4f;

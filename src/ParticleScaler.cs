@@ -55,8 +55,8 @@ public class ParticleScaler : MonoBehaviour
         {
             case ScreenType.Tall:
                 // For example, an AspectRatio of 0.8 gives 0.5 on all three axes.
-                float b = ResolutionDetector.Instance.AspectRatio / 1.6f;
-                transform.localScale = new Vector3(b, b, b);
+                float scale = ResolutionDetector.Instance.AspectRatio / 1.6f;
+                transform.localScale = new Vector3(scale, scale, scale);
                 break;
             case ScreenType.Wide:
                 transform.localScale = wideScreenScale;
