@@ -61,7 +61,7 @@ public class Gameplay_PictureMode : MonoBehaviour
         {
             // The integer overload excludes the upper bound, so with 5 items this yields 0 to 4.
             int randIndex = UnityEngine.Random.Range(0, lstOfitemsShownInGameplay.Count);
-            if ((Debug.isDebugBuild))
+            if (Debug.isDebugBuild)
             {
                 randIndex = 0;
             }

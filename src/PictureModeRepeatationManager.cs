@@ -151,7 +151,7 @@ public class PictureModeRepeatationManager : MonoBehaviour
 			{
 				// The step is sent as "type;index", for example "2;3", before the animation name.
 				string text = LionAnimationRepeatationType+";"+(displayObjectIndex);
-				LeftSideObject.SendMessage("ValueInEveryAnimationForLion",text.ToString());
+				LeftSideObject.SendMessage("ValueInEveryAnimationForLion",text);
 				
 				LeftSideObject.SendMessage("SpineAnimation",currentAni.Trim());
 			}
