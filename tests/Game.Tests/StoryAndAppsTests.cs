@@ -206,8 +206,11 @@ public class StoryAndAppsTests : GameTest
         server.Stop();
         Tap(Settings + "btnReport");
         Run("type " + Report + "InputField Dog", "wait 1");
-        Run("tap " + Report + "SendBtn", "wait 0.2");
-        Assert.Equal("Connection error. Please check your internet connection.", Game.Find("UICanvas/ToastMessage/Text").GetComponent<Text>().text);
+        Run("tap " + Report + "SendBtn");
+        Text toastText = Game.Find("UICanvas/ToastMessage/Text").GetComponent<Text>();
+        // The refused post ends in real time, which can span more frames than a fixed wait.
+        for (int i = 0; i < 50 && toastText.text.StartsWith("Thank"); i++) Run("wait 0.1");
+        Assert.Equal("Connection error. Please check your internet connection.", toastText.text);
         Run("wait 2");
         Assert.False(toast.enabled);
         AssertNoExceptions();
