@@ -340,12 +340,9 @@ public class RhymesAssetBundleManager : Singleton<RhymesAssetBundleManager>
                 Hash128 hashValue = Hash128.Parse(BundleHashValueString);
                 if (Caching.IsVersionCached(assetName, hashValue))
                 {
-                    UnityWebRequest www = new UnityWebRequest();
-
                     string url = BundlePackURL + assetName;
 
-                    www.Dispose();
-                    www = UnityWebRequestAssetBundle.GetAssetBundle(url, hashValue, 0);
+                    UnityWebRequest www = UnityWebRequestAssetBundle.GetAssetBundle(url, hashValue, 0);
 
                     yield return www.SendWebRequest();
                     DownloadAssetBundle(assetName, www, hashValue);
